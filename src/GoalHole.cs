@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class GoalHole : MonoBehaviour
+{
+    public ParticleSystem mNetDebris;
+
+    private Transform mTrans;
+    private Renderer mRenderer;
+
+    public float Z
+    {
+        get
+        {
+            return this.mTrans.position.z;
+        }
+    }
+
+    private void Awake()
+    {
+        this.mTrans = transform;
+        this.mRenderer = renderer;
+        // The renderer starts hidden.
+        this.mRenderer.enabled = false;
+    }
+
+    public void Place(Vector3 position)
+    {
+        if (this.mNetDebris != null)
+        {
+            mNetDebris.Play();
+        }
+    }
+}
