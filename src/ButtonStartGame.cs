@@ -58,6 +58,7 @@ public class ButtonStartGame : ButtonAction
 		{
 			WebServiceParameters.Form = (double)mWebRequest.Data["Form"];
 		}
+		WebServiceParameters.SessionID = (string)mWebRequest.Data["SessionId"];
 	}
 
 	private void HandleError()

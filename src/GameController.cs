@@ -293,7 +293,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                indicators[i] = ScoreHandler.SessionResult.mShots[i].mGoal ? ScoreSummaryManager.ShotIndicator.WIN : ScoreSummaryManager.ShotIndicator.LOSE;
+                indicators[i] = ScoreHandler.SessionResult.mShots[i].mGoal ? ScoreSummaryManager.ShotIndicator.GOAL : ScoreSummaryManager.ShotIndicator.FAIL;
             }
         }
         GameplayHooks.ConfigScoreSummary(indicators, ConfigureScoreScreen(score));
@@ -317,7 +317,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                indicators[i] = ScoreHandler.SessionResult.mShots[i].mGoal ? ScoreSummaryManager.ShotIndicator.WIN : ScoreSummaryManager.ShotIndicator.LOSE;
+                indicators[i] = ScoreHandler.SessionResult.mShots[i].mGoal ? ScoreSummaryManager.ShotIndicator.GOAL : ScoreSummaryManager.ShotIndicator.FAIL;
             }
         }
         // A lost shot always shows zero for this shot's breakdown.

@@ -217,7 +217,7 @@ public static class NeoLanguageManager
 		return string.Empty;
 	}
 	
-	private static string GetLanguageCode(string language)
+	public static string GetLanguageCode(string language)
 	{
 		switch(language)
 		{

@@ -1,0 +1,120 @@
+// The host's commands: tap, key, hold, release, wait, call, show, quit. Time runs in fixed frames
+// of 1/30 s, only while a command asks for it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Example
+{
+	public class Host
+	{
+		public const float Frame = 1f / 30f;
+		readonly TextWriter mOut;
+
+		public Host(Settings settings, TextWriter output)
+		{
+			mOut = output;
+			Directory.CreateDirectory(settings.DataDir);
+			Application.persistentDataPath = settings.DataDir;
+			Application.dataPath = System.IO.Path.Combine(settings.DataDir, "Data");
+			Debug.Logged += (type, text) => Console.Error.WriteLine(type + ": " + text);
+			Engine.RegisterScene(0, () => MenuScene.Create(settings));
+			Engine.LoadFirstScene(0);
+		}
+
+		/// <summary>Runs one command line; false on quit.</summary>
+		public bool Run(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0 || parts[0].StartsWith("#")) { return true; }
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			try
+			{
+				switch (parts[0])
+				{
+					case "quit": return false;
+					case "wait": Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "tap": Tap(arg); break;
+					case "key": Input.Press(Key(arg)); Step(2); break;
+					case "hold": Input.Hold(Key(arg)); Step(1); break;
+					case "release": Input.Release(Key(arg)); Step(1); break;
+					case "call": Call(arg); Step(1); break;
+					case "show": Show(); break;
+					default: mOut.WriteLine("unknown command: " + parts[0]); break;
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is MissingMethodException)
+			{
+				mOut.WriteLine("error: " + e.Message);
+			}
+			return !Application.QuitRequested;
+		}
+
+		static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+
+		public void Step(int frames) { for (int i = 0; i < frames; i++) { Engine.Step(Frame); } }
+		public void Wait(float seconds) { Step(Mathf.Max(1, Mathf.RoundToInt(seconds / Frame))); }
+
+		void Tap(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+			if (control == null) { mOut.WriteLine("no control at " + path); return; }
+			if (!control.Tap()) { mOut.WriteLine("control takes no input: " + path); }
+			Step(1);
+		}
+
+		/// <summary>Calls a public static method as the editor would: call Type.Method [args], arguments split on spaces.</summary>
+		void Call(string text)
+		{
+			string[] words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			int dot = words[0].LastIndexOf('.');
+			Type type = typeof(GameController).Assembly.GetType(words[0].Substring(0, dot)) ?? throw new ArgumentException("no type " + words[0].Substring(0, dot));
+			string[] args = words.Skip(1).ToArray();
+			MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
+				.Where(m => m.Name == words[0].Substring(dot + 1))
+				.FirstOrDefault(m => m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
+				?? throw new MissingMethodException(words[0] + " with " + args.Length + " arguments");
+			ParameterInfo[] ps = method.GetParameters();
+			object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+			object result = method.Invoke(null, values);
+			if (method.ReturnType != typeof(void)) { mOut.WriteLine("= " + result); }
+		}
+
+		static object Convert(string value, Type type)
+		{
+			if (type.IsEnum) { return Enum.Parse(type, value, true); }
+			if (type == typeof(string)) { return value == "\"\"" ? "" : value; }
+			return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The texts that show, the open popups, and the controls that take a tap, each with its path.</summary>
+		public void Show()
+		{
+			foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
+			{
+				foreach (Transform t in Descendants(root.transform).Where(t => t.gameObject.activeInHierarchy))
+				{
+					string path = Path(t);
+					if (t.GetComponent<Popup>() != null) { mOut.WriteLine("popup  " + path); }
+					string text = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<SpriteText>()?.Text ?? t.GetComponent<TextMesh>()?.text;
+					if (!string.IsNullOrEmpty(text)) { mOut.WriteLine("text   " + path + ": " + text.Replace("\n", "\\n")); }
+					AutoSpriteControlBase control = t.GetComponent<AutoSpriteControlBase>();
+					if (control != null && control.controlIsEnabled) { mOut.WriteLine("button " + path); }
+				}
+			}
+			mOut.WriteLine("online " + WebServiceParameters.Online + ", signed in " + AccountHandler.IsLoggedIn + ", credits " + Wallet.Credits);
+		}
+
+		static IEnumerable<Transform> Descendants(Transform t)
+		{
+			yield return t;
+			foreach (Transform c in t) { foreach (Transform d in Descendants(c)) { yield return d; } }
+		}
+
+		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Tests
+{
+	/// <summary>Runs the example host as a user does: commands on standard input, what it shows on standard output.</summary>
+	static class Game
+	{
+		public static string Run(string commands, params (string Name, string Value)[] env)
+		{
+			var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll"))
+			{
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+			};
+			start.Environment["GAME_DATA_DIR"] = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N"));
+			foreach (var (name, value) in env) { start.Environment[name] = value; }
+			using (Process p = Process.Start(start))
+			{
+				var error = p.StandardError.ReadToEndAsync();
+				p.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
+				p.StandardInput.Close();
+				string output = p.StandardOutput.ReadToEnd();
+				p.WaitForExit(120000);
+				return output + error.Result;
+			}
+		}
+
+		/// <summary>What each show printed, in order; a show ends with its "online" line.</summary>
+		public static string[] Shows(string output)
+		{
+			var shows = new System.Collections.Generic.List<string>();
+			string block = "";
+			foreach (string line in output.Split('\n'))
+			{
+				block += line + "\n";
+				if (line.StartsWith("online ")) { shows.Add(block); block = ""; }
+			}
+			return shows.ToArray();
+		}
+	}
+}
