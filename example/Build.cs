@@ -45,15 +45,22 @@ namespace Example
 		public static T Button<T>(string name, Transform parent, string labelTag, Action<T> init = null) where T : Component
 		{
 			GameObject go = Go(name, parent);
-			Add<UIButton>(go);
+			UIButton button = Add<UIButton>(go);
 			if (labelTag != null) { Tag("Label", go.transform, labelTag); }
+			if (typeof(ButtonAction).IsAssignableFrom(typeof(T)))
+			{
+				button.scriptWithMethodToInvoke = Example.Sound.Effect(go, Example.Sound.Click);
+				button.methodToInvoke = "ButtonClick";
+			}
 			return Add(go, init);
 		}
 
 		/// <summary>A button whose tap calls a method by name, as EZ GUI's methodToInvoke does.</summary>
 		public static UIButton Invoker(string name, Transform parent, string labelTag, MonoBehaviour script, string method)
 		{
-			return Button<UIButton>(name, parent, labelTag, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
+			GameObject go = Go(name, parent);
+			if (labelTag != null) { Tag("Label", go.transform, labelTag); }
+			return Add<UIButton>(go, b => { b.scriptWithMethodToInvoke = script; b.methodToInvoke = method; });
 		}
 
 		public static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
@@ -85,6 +92,6 @@ namespace Example
 			return Add<MeshRenderer>(Go(name, parent), r => r.material = new Material { name = name });
 		}
 
-		public static AudioClip Sound(string name, float length = 0.5f) { return AudioClip.Create(name, length); }
+		public static AudioClip Audio(string name, float length = 0.5f) { return AudioClip.Create(name, length); }
 	}
 }

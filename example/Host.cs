@@ -21,6 +21,8 @@ namespace Example
 			Application.persistentDataPath = settings.DataDir;
 			Application.dataPath = System.IO.Path.Combine(settings.DataDir, "Data");
 			Debug.Logged += (type, text) => Console.Error.WriteLine(type + ": " + text);
+			AudioSource.OnPlayed += (source, clip, volume) => mOut.WriteLine("sound  " + clip.name + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+			Sound.RegisterBank();
 			Engine.RegisterScene(0, () => MenuScene.Create(settings));
 			Engine.LoadFirstScene(0);
 		}
@@ -50,6 +52,11 @@ namespace Example
 			{
 				mOut.WriteLine("error: " + e.Message);
 			}
+			catch (TargetInvocationException e)
+			{
+				mOut.WriteLine("error: " + e.InnerException.GetType().Name + " in " + line);
+				Debug.LogException(e.InnerException);
+			}
 			return !Application.QuitRequested;
 		}
 
@@ -70,7 +77,7 @@ namespace Example
 		/// <summary>Calls a public static method as the editor would: call Type.Method [args], arguments split on spaces.</summary>
 		void Call(string text)
 		{
-			string[] words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = System.Text.RegularExpressions.Regex.Matches(text, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
 			int dot = words[0].LastIndexOf('.');
 			Type type = typeof(GameController).Assembly.GetType(words[0].Substring(0, dot)) ?? throw new ArgumentException("no type " + words[0].Substring(0, dot));
 			string[] args = words.Skip(1).ToArray();
@@ -87,7 +94,7 @@ namespace Example
 		static object Convert(string value, Type type)
 		{
 			if (type.IsEnum) { return Enum.Parse(type, value, true); }
-			if (type == typeof(string)) { return value == "\"\"" ? "" : value; }
+			if (type == typeof(string)) { return value; }
 			return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 

@@ -20,15 +20,27 @@ namespace Example
 			PopupManager popups = Add<PopupManager>(Go("PopupManager"));
 			popups.PopupViewPosition = Go("PopupViewPosition", popups.transform).transform;
 			popups.PopupBackground = Go("PopupBackground", popups.transform, false);
-			GameObject bar = Go("NotificationBar", popups.transform, false);
+			GameObject bar = Go("NotificationBar", popups.transform);
 			popups.NotifiBar = Add<NotificationBar>(bar, n =>
 			{
-				n.mPanel = Add<UIPanel>(bar);
-				n.mText = Sprite("Text", bar.transform);
+				n.mPanel = Add<UIPanel>(Go("Panel", bar.transform, false));
+				n.mText = Sprite("Text", n.mPanel.transform);
 			});
 
 			ChoicePopups(Go("ChoicePopups").transform);
 			TextScrollPopups(Go("TextScrollPopups").transform);
+			Sound.Create();
+
+			GameObject toasts = Go("ToastManager");
+			Add<ToastManager>(toasts, t =>
+			{
+				t.mToast = Popup<Popup>("Toast", toasts.transform);
+				t.mTitle = Text("Title", t.mToast.transform);
+				t.mMessage = Text("Message", t.mToast.transform);
+				Add<BackDismissPopup>(t.mToast.gameObject);
+			});
+			LanguagePopup(Go("Language").transform);
+			Add<SyncedWebLanguageRequester>(Go("SyncedWebLanguageRequester"), r => r.langUrl = settings.ServerUrl + "translations");
 
 			GameObject spinning = Go("SpinningFootballManager");
 			Add<SpinningFootballManager>(spinning, s =>
@@ -43,6 +55,8 @@ namespace Example
 			{
 				Screen("_01Splash", Splash(menu.transform)),
 				Screen("_02MainMenu", MainMenu(menu.transform)),
+				Screen("_03Offline", Offline(menu.transform)),
+				Screen("_04Settings", Settings(menu.transform)),
 			};
 		}
 
@@ -100,21 +114,126 @@ namespace Example
 		static GameObject MainMenu(Transform parent)
 		{
 			GameObject screen = Go("_02MainMenu", parent, false);
-			Tag("Title", screen.transform, "MAIN_MENU_TITLE");
+			Transform t = screen.transform;
+			Tag("Title", t, "MAIN_MENU_TITLE");
+			Add<QuitApplicationInput>(screen);
+			Add<StartTeamMusic>(screen, m => m.DefaultMusicTrack = new StartTeamMusic.TeamMusic { MusicTrack = "Music/MenuTheme", Volume = 0.8f, FadeSpeed = 1f, FadeOutSpeed = 1f });
+			Button<ButtonStartPractise>("PracticeButton", t, "BUTTON_PLAY_PRACTICE");
+			Add<PlayGlow>(Quad("PlayGlow", t.Find("PracticeButton")).gameObject, g =>
+			{
+				g.mStartColor = Color.white;
+				g.mEndColor = Color.yellow;
+				g.mTime = 1f;
+				g.mGlowCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+			});
+			SwitchScreen("ChallengesButton", t, "BUTTON_CHALLENGES", "_05SelectChallenge", b => { b.mCheckOnline = true; b.mOfflineScreenID = "_03Offline"; });
+			SwitchScreen("SettingsButton", t, "BUTTON_SETTINGS", "_04Settings");
+			Add<SignUpButtonManager>(screen, m =>
+			{
+				m.SignUpButton = SwitchScreen("SignUpButton", t, "BUTTON_SIGN_UP", "_07SignIn").gameObject;
+				m.ProfileButton = SwitchScreen("ProfileButton", t, "BUTTON_PROFILE", "_08Profile").gameObject;
+				m.GoOnlineButton = SwitchScreen("GoOnlineButton", t, "BUTTON_GO_ONLINE", "_01Splash").gameObject;
+				m.GameCenterButton = Go("GameCenterButton", t, false);
+			});
+			GameObject arenas = Go("Arenas", t);
+			GameObject arenaButton = Go("ArenaButton", t);
+			Sprite("Label", arenaButton.transform);
+			ButtonSwitchArena switcher = Add<ButtonSwitchArena>(arenaButton, a => a.mArenas = new[] { Go("Day Stadium", arenas.transform), Go("Night Stadium", arenas.transform) });
+			Add<UIButton>(arenaButton, b => { b.scriptWithMethodToInvoke = switcher; b.methodToInvoke = "SwitchArena"; });
 			return screen;
+		}
+
+		/// <summary>A ButtonSwitchScreen with its click sound, as every menu button has.</summary>
+		public static ButtonSwitchScreen SwitchScreen(string name, Transform parent, string labelTag, string screenID, System.Action<ButtonSwitchScreen> init = null)
+		{
+			return Button<ButtonSwitchScreen>(name, parent, labelTag, b => { b.mScreenID = screenID; init?.Invoke(b); });
+		}
+
+		static GameObject Offline(Transform parent)
+		{
+			GameObject screen = Go("_03Offline", parent, false);
+			Tag("Title", screen.transform, "OFFLINE_TITLE");
+			Tag("Text", screen.transform, "OFFLINE_DESC");
+			SwitchScreen("GoOnlineButton", screen.transform, "BUTTON_GO_ONLINE", "_01Splash");
+			SwitchScreen("BackButton", screen.transform, "BUTTON_BACK", "_02MainMenu");
+			Add<BackToMenu>(screen, b => b.mMenuScreenID = "_02MainMenu");
+			return screen;
+		}
+
+		static GameObject Settings(Transform parent)
+		{
+			GameObject screen = Go("_04Settings", parent, false);
+			Transform t = screen.transform;
+			Tag("Title", t, "SETTINGS_TITLE");
+			Add<TeamText>(Text("Team", t).gameObject, x => { x.AddTextBefore = "Team: "; x.AddTextAfter = ""; });
+			Add<BackToMenu>(screen, b => b.mMenuScreenID = "_02MainMenu");
+			SwitchScreen("BackButton", t, "BUTTON_BACK", "_02MainMenu");
+			Button<ButtonToggleSound>("SoundButton", t, "BUTTON_SOUND", b =>
+			{
+				b.XXX = Go("Muted", b.transform);
+				b.mON = Sound.Effect(b.gameObject, Sound.Click);
+			});
+			Button<ButtonToggleResolutionQuality>("QualityButton", t, "BUTTON_QUALITY");
+			Button<OpenWebPage>("WebsiteButton", t, "BUTTON_WEBSITE", b => { b.mURL = "https://club.example/"; b.mURLChinese = "https://club.example/zh/"; });
+			Button<ButtonViewPopup>("LanguageButton", t, "BUTTON_LANGUAGE", b => { b.mPopup = LanguageChoice; b.mPolite = true; });
+			Popup aboutPopup = Popup<Popup>("AboutPopup", t, p =>
+			{
+				Tag("Title", p.transform, "ABOUT_TITLE");
+				Tag("Text", p.transform, "ABOUT_DESC");
+				Add<LanguageGameObjectActivator>(Tag("FrenchNote", p.transform, "ABOUT_DESC").gameObject, a => a.mLanguage = "fr");
+				Add<BackDismissPopup>(p.gameObject, d => d.mPopup = p);
+				Add<BlockBackToMenu>(p.gameObject);
+				Invoker("CloseButton", p.transform, "BUTTON_CLOSE", p, "Deactivate");
+			});
+			Button<ButtonViewPopup>("AboutButton", t, "BUTTON_ABOUT", b => b.mPopup = aboutPopup);
+			Button<ButtonViewTextScrollPopup>("RulesButton", t, "BUTTON_RULES", b => b.mRequest = new TextScrollPopups.ScrollTextPopupRequest
+			{
+				Title = "RULES_TITLE", Text = "RULES_TEXT", ReturnButtonText = "BUTTON_OK", UseTag = true
+			});
+			Button<ButtonViewTextAssetScrollPopup>("TermsButton", t, "BUTTON_TERMS", b =>
+			{
+				b.mRequest = new TextScrollPopups.ScrollTextPopupRequest { Title = "BUTTON_TERMS", ReturnButtonText = "BUTTON_OK", UseTag = true };
+				b.mAsset = Resources.Load<TextAsset>("Terms");
+				b.mI18NAssets = new[] { new I18NTextAsset { LanguageCode = "fr", Asset = Resources.Load<TextAsset>("Terms_fr") } };
+			});
+			Add<LanguageMaterialSwitch>(Quad("Flag", t).gameObject, m => m.mMaterials = new[] { new Material { name = "Flag_en" }, new Material { name = "Flag_fr" } });
+			return screen;
+		}
+
+		static LanguageChoicePopup LanguageChoice;
+
+		static void LanguagePopup(Transform root)
+		{
+			Add<LanguageSettingsManager>(root.gameObject);
+			LanguageChoice = Popup<LanguageChoicePopup>("LanguageChoicePopup", root, p =>
+			{
+				Tag("Title", p.transform, "LANGUAGE_TITLE");
+				p.mPopUpTrans = Go("Buttons", p.transform).transform;
+				p.mMaxHorizontal = 4f;
+				p.mVerticalSpacing = 1f;
+				p.mLanguageButtonPrefab = Engine.Prefab(() =>
+				{
+					LanguageSettingButton b = Button<LanguageSettingButton>("LanguageButton", null, null);
+					b.mSelectedObject = Go("Selected", b.transform);
+					return b.gameObject;
+				}).GetComponent<LanguageSettingButton>();
+				Add<BackDismissPopup>(p.gameObject, d => d.mPopup = p);
+				Add<BlockBackToMenu>(p.gameObject);
+			});
+			root.GetComponent<LanguageSettingsManager>().mPopup = LanguageChoice;
 		}
 
 		static void ChoicePopups(Transform root)
 		{
 			Add<ChoicePopups>(root.gameObject, c =>
 			{
-				c.mPopup = Popup<Popup>("ChoicePopup", root);
+				c.mPopup = Popup<Popup>("ChoicePopup", root, p => Add<BlockBackToMenu>(p.gameObject));
 				c.mTitle = Text("Title", c.mPopup.transform);
 				c.mText = Text("Text", c.mPopup.transform);
 				c.mError = Go("Error", c.mPopup.transform);
 				c.mA_ButtonText = ChoiceButton("ButtonA", c.mPopup.transform, true);
 				c.mB_ButtonText = ChoiceButton("ButtonB", c.mPopup.transform, false);
-				c.mSmallPopup = Popup<Popup>("SmallChoicePopup", root);
+				c.mSmallPopup = Popup<Popup>("SmallChoicePopup", root, p => Add<BlockBackToMenu>(p.gameObject));
 				c.mSmallTitle = Text("Title", c.mSmallPopup.transform);
 				c.mSmallText = Text("Text", c.mSmallPopup.transform);
 				c.mSmallError = Go("Error", c.mSmallPopup.transform);

@@ -80,7 +80,8 @@ public class AutoSpriteControlBase : SpriteRoot, IUIObject
 		{
 			var ptr = new POINTER_INFO { evt = evt, targetObj = this, devicePos = transform.position };
 			OnInput(ref ptr);
-			mInputDelegates?.Invoke(ref ptr);
+			try { mInputDelegates?.Invoke(ref ptr); }
+			catch (Exception e) { Debug.LogException(e); }
 			if (evt == whenToInvoke && scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
 			{
 				scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);

@@ -41,6 +41,7 @@ namespace Server
 			Url = "http://127.0.0.1:" + port + "/";
 			mListener.Prefixes.Add(Url);
 			mEndpoints["initgame"] = InitGame;
+			mEndpoints["getlocalisationtexts"] = LocalisationTexts;
 			mListener.Start();
 			mThread = new Thread(Serve) { IsBackground = true };
 			mThread.Start();
@@ -76,7 +77,7 @@ namespace Server
 				body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 				context.Response.ContentType = "application/json";
 			}
-			else
+			else if ((body = Served(path)) == null)
 			{
 				context.Response.StatusCode = 404;
 				body = Encoding.UTF8.GetBytes("Not Found");
@@ -93,6 +94,45 @@ namespace Server
 			JsonObject answer = Result("Success");
 			answer["BlockedModules"] = new JsonArray();
 			return answer;
+		}
+
+		/// <summary>
+		/// The game's texts by language code with the seed's changes on top, and their version.
+		/// </summary>
+		JsonObject LocalisationTexts(JsonObject request)
+		{
+			JsonObject seed = mSeed["LocalisationTexts"].AsObject();
+			var texts = new JsonObject();
+			foreach (var language in seed["Changes"].AsObject())
+			{
+				JsonObject table = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "texts", language.Key + ".txt"))).AsObject();
+				foreach (var change in language.Value.AsObject()) { table[change.Key] = change.Value.DeepClone(); }
+				texts[language.Key] = table;
+			}
+			JsonObject answer = Result("Success");
+			answer["Texts"] = texts;
+			answer["LanguageVersionId"] = seed["VersionId"].DeepClone();
+			return answer;
+		}
+
+		/// <summary>
+		/// Files served by GET: the translation host's version.txt and language.txt (key;value lines)
+		/// of each language, under translations/_team/Language/.
+		/// </summary>
+		byte[] Served(string path)
+		{
+			string[] parts = path.Split('/');
+			if (parts.Length == 4 && parts[0] == "translations" && mSeed["Translations"][parts[2]] is JsonObject language)
+			{
+				if (parts[3] == "version.txt") { return Encoding.UTF8.GetBytes(language["Version"].ToString()); }
+				if (parts[3] == "language.txt")
+				{
+					var lines = new StringBuilder();
+					foreach (var line in language["Lines"].AsObject()) { lines.Append(line.Key).Append(';').Append(line.Value).Append('\n'); }
+					return Encoding.UTF8.GetBytes(lines.ToString());
+				}
+			}
+			return null;
 		}
 
 		public void Dispose()

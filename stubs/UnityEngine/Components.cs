@@ -225,9 +225,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		/// <summary>What every source plays, in order ("clip" or "clip (one shot)"): the host reports it.</summary>
-		public static readonly List<string> Played = new List<string>();
-		public static event Action<AudioSource, AudioClip> OnPlayed;
+		/// <summary>Every clip a source plays, with its volume: the host reports it.</summary>
+		public static event Action<AudioSource, AudioClip, float> OnPlayed;
 		bool mPlaying;
 		public AudioClip clip;
 		public float volume = 1f;
@@ -237,17 +236,15 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying { get { return mPlaying; } }
-		public void Play() { mPlaying = clip != null; time = 0f; Report(clip, ""); }
+		public void Play() { mPlaying = clip != null && enabled && gameObject.activeInHierarchy; time = 0f; Report(clip, volume); }
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { mPlaying = false; time = 0f; }
 		public void Pause() { mPlaying = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { Report(c, " (one shot)"); }
-		void Report(AudioClip c, string kind)
+		public void PlayOneShot(AudioClip c, float volumeScale) { Report(c, volume * volumeScale); }
+		void Report(AudioClip c, float v)
 		{
-			if (c == null) { return; }
-			Played.Add(c.name + kind);
-			OnPlayed?.Invoke(this, c);
+			if (c != null && enabled && gameObject.activeInHierarchy) { OnPlayed?.Invoke(this, c, v); }
 		}
 		internal override void EngineEnable() { if (playOnAwake && clip != null && !mPlaying) { Play(); } }
 		internal void Advance(float dt)

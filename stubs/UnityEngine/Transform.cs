@@ -23,6 +23,8 @@ namespace UnityEngine
 		{
 			if (ReferenceEquals(p, mParent)) { return; }
 			bool wasActive = gameObject.activeInHierarchy;
+			bool willBeActive = gameObject.activeSelf && (p == null ? !gameObject.mAsset : p.gameObject.activeInHierarchy);
+			if (wasActive && !willBeActive) { Engine.Deactivate(gameObject); }
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
@@ -36,9 +38,7 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			bool isActive = gameObject.activeInHierarchy;
-			if (wasActive && !isActive) { Engine.Deactivate(gameObject); }
-			if (!wasActive && isActive) { Engine.Activate(gameObject); }
+			if (!wasActive && willBeActive) { Engine.Activate(gameObject); }
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
