@@ -95,6 +95,7 @@ namespace Example
 		{
 			if (type.IsEnum) { return Enum.Parse(type, value, true); }
 			if (type == typeof(string)) { return value; }
+			if (type == typeof(List<string>)) { return value.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList(); }
 			return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
@@ -113,7 +114,11 @@ namespace Example
 					if (control != null && control.controlIsEnabled) { mOut.WriteLine("button " + path); }
 				}
 			}
-			mOut.WriteLine("online " + WebServiceParameters.Online + ", signed in " + AccountHandler.IsLoggedIn + ", credits " + Wallet.Credits);
+			ICPlayer player = AccountHandler.IsLoggedIn ? ICPlayerManager.GetCurrentUsedPlayer() : null;
+			PlayerAssets assets = player != null ? AssetBundleManager.GetPlayerAsset(player.LogicalIndex) : null;
+			if (assets != null) { mOut.WriteLine("player " + player.ShopItem.ItemName + ", skin " + assets.Skin + ", card " + assets.Tex_Card.name); }
+			mOut.WriteLine("online " + WebServiceParameters.Online + ", signed in " + AccountHandler.IsLoggedIn + ", credits " + Wallet.Credits
+				+ (AccountHandler.IsLoggedIn ? ", name " + AccountHandler.DisplayName + ", points " + Wallet.Points + ", title " + NeoLanguageManager.Get(SupporterTitleHandler.GetTitle()) : ""));
 		}
 
 		static IEnumerable<Transform> Descendants(Transform t)

@@ -1,5 +1,6 @@
 // Scene 0, the menu, as the scene file holds it: the persistent managers, the popups, and the
 // menu screens with their buttons.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Build;
@@ -35,6 +36,9 @@ namespace Example
 			Add<ToastManager>(toasts, t =>
 			{
 				t.mToast = Popup<Popup>("Toast", toasts.transform);
+				// A toast slides in, stays three seconds and leaves by itself.
+				t.mToast.mActivateAnimation.length = 3f;
+				t.mToast.mActivateAnimation.AddEvent(Event(3f, "Deactivate"));
 				t.mTitle = Text("Title", t.mToast.transform);
 				t.mMessage = Text("Message", t.mToast.transform);
 				Add<BackDismissPopup>(t.mToast.gameObject);
@@ -51,12 +55,15 @@ namespace Example
 
 			GameObject menu = Go("Menu");
 			MenuManager manager = Add<MenuManager>(menu, m => m.mDefaultScreen = "_01Splash");
+			Player[] players = Players(menu.transform);
 			manager.mScreens = new[]
 			{
 				Screen("_01Splash", Splash(menu.transform)),
 				Screen("_02MainMenu", MainMenu(menu.transform)),
 				Screen("_03Offline", Offline(menu.transform)),
 				Screen("_04Settings", Settings(menu.transform)),
+				Screen("_07SignIn", SignIn(menu.transform)),
+				Screen("_08Profile", Profile(menu.transform, players)),
 			};
 		}
 
@@ -116,6 +123,7 @@ namespace Example
 			GameObject screen = Go("_02MainMenu", parent, false);
 			Transform t = screen.transform;
 			Tag("Title", t, "MAIN_MENU_TITLE");
+			Add<ShowWalletAmount>(Sprite("Credits", t).gameObject);
 			Add<QuitApplicationInput>(screen);
 			Add<StartTeamMusic>(screen, m => m.DefaultMusicTrack = new StartTeamMusic.TeamMusic { MusicTrack = "Music/MenuTheme", Volume = 0.8f, FadeSpeed = 1f, FadeOutSpeed = 1f });
 			Button<ButtonStartPractise>("PracticeButton", t, "BUTTON_PLAY_PRACTICE");
@@ -198,6 +206,45 @@ namespace Example
 			});
 			Add<LanguageMaterialSwitch>(Quad("Flag", t).gameObject, m => m.mMaterials = new[] { new Material { name = "Flag_en" }, new Material { name = "Flag_fr" } });
 			return screen;
+		}
+
+		static GameObject SignIn(Transform parent)
+		{
+			GameObject screen = Go("_07SignIn", parent, false);
+			Tag("Title", screen.transform, "SIGN_IN_TITLE");
+			Add<GUISignInManager>(screen, g => { g.mSignInScreenID = "_07SignIn"; g.mEmail = Text("Email", screen.transform); });
+			Add<BackToMenu>(screen, b => b.mMenuScreenID = "_02MainMenu");
+			SwitchScreen("BackButton", screen.transform, "BUTTON_BACK", "_02MainMenu");
+			return screen;
+		}
+
+		static GameObject Profile(Transform parent, Player[] players)
+		{
+			GameObject screen = Go("_08Profile", parent, false);
+			Tag("Title", screen.transform, "BUTTON_PROFILE");
+			foreach (Player p in players) { Invoker("Buy" + p.name, screen.transform, "BUTTON_BUY_PLAYER", p, "BuyForCoins"); }
+			Add<ShowWalletAmount>(Sprite("Credits", screen.transform).gameObject);
+			Add<TestPriceGet>(screen);
+			Add<BackToMenu>(screen, b => b.mMenuScreenID = "_02MainMenu");
+			SwitchScreen("BackButton", screen.transform, "BUTTON_BACK", "_02MainMenu");
+			return screen;
+		}
+
+		/// <summary>The players of the select-player list, with the game's GUIDs and their unlock sound.</summary>
+		static Player[] Players(Transform parent)
+		{
+			GameObject players = Go("Players", parent);
+			string[] guids = { "4d7f9cdeeeac4d2d8314efb4bc7cc71d", "2b081e1bcb144d80b35f7687b7055170", "2b17287f098c4dffbf11353d75781fb3", "e3496d6ffcc7461ba528de13b3ac7730", "e8f69666fdc34df2b9a9145e0b7242f1" };
+			string[] names = { "Alex Striker", "Ben Volley", "Carlos Curl", "Dan Header", "Eli Rocket" };
+			int[] costs = { 0, 400, 1000, 2000, 4000 };
+			return Add<PlayerManager>(players, m => m.mPlayers = System.Linq.Enumerable.Range(0, guids.Length).Select(i => Add<Player>(Go("Player" + i, players.transform), p =>
+			{
+				p.mGUID = guids[i];
+				p.mPlayerIndex = i;
+				p.mProgressCost = costs[i];
+				p.mPlayerInfo = System.Linq.Enumerable.Range(0, 7).Select(_ => new PlayerInfo { mName = names[i] }).ToArray();
+				p.mUnlockSound = Example.Sound.Effect(p.gameObject, Example.Sound.Unlock);
+			})).ToArray()).mPlayers;
 		}
 
 		static LanguageChoicePopup LanguageChoice;

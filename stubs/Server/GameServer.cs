@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -24,8 +25,8 @@ namespace Server
 		/// <summary>The version the server expects from initgame; another answers IncorrectVersionId.</summary>
 		public long ExpectedVersion { get; set; }
 		public string Url { get; private set; }
-		/// <summary>The endpoints asked, in order.</summary>
-		public readonly List<string> Requests = new List<string>();
+		/// <summary>Told of each endpoint asked and its result.</summary>
+		public event Action<string, string> Answered;
 
 		public GameServer(int port = 0, string seedPath = null)
 		{
@@ -42,6 +43,15 @@ namespace Server
 			mListener.Prefixes.Add(Url);
 			mEndpoints["initgame"] = InitGame;
 			mEndpoints["getlocalisationtexts"] = LocalisationTexts;
+			mEndpoints["createuser"] = CreateUser;
+			mEndpoints["login"] = Login;
+			mEndpoints["changeaccountinfo"] = ChangeAccountInfo;
+			mEndpoints["accountinfo"] = r => WithAccount(r, a => Answer(("Email", a.Email), ("DisplayName", a.DisplayName), ("FirstName", a.FirstName), ("LastName", a.LastName)));
+			mEndpoints["getcredits"] = r => WithAccount(r, a => Credits(a, r["GetRecentTransactions"]?.GetValue<bool>() == true));
+			mEndpoints["gettitlescore"] = r => WithAccount(r, a => Answer(("TitleScore", a.TitleScore)));
+			mEndpoints["getprices"] = r => WithAccount(r, a => Prices());
+			mEndpoints["getitems"] = r => WithAccount(r, a => Answer(("Items", Items())));
+			foreach (JsonNode seeded in mSeed["Accounts"].AsArray()) { AddAccount(seeded.Deserialize<Account>()); }
 			mListener.Start();
 			mThread = new Thread(Serve) { IsBackground = true };
 			mThread.Start();
@@ -69,11 +79,11 @@ namespace Server
 				string text = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 				JsonObject request = string.IsNullOrEmpty(text) ? new JsonObject() : JsonNode.Parse(text).AsObject();
 				JsonObject answer;
-				lock (Requests)
+				lock (mEndpoints)
 				{
-					Requests.Add(name);
 					answer = mEndpoints.TryGetValue(name, out var handler) ? handler(request) : Result("UnknownRequest");
 				}
+				Answered?.Invoke(name, answer["Result"]?.ToString());
 				body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 				context.Response.ContentType = "application/json";
 			}
@@ -87,6 +97,141 @@ namespace Server
 		}
 
 		static JsonObject Result(string result) { return new JsonObject { ["Result"] = result }; }
+
+		static JsonObject Answer(params (string Key, object Value)[] fields)
+		{
+			JsonObject answer = Result("Success");
+			foreach (var (key, value) in fields) { answer[key] = value as JsonNode ?? JsonValue.Create(value); }
+			return answer;
+		}
+
+		// ---- accounts ----------------------------------------------------------------------
+
+		public class Account
+		{
+			public string Email { get; set; }
+			public string Password { get; set; }
+			public string FirstName { get; set; }
+			public string LastName { get; set; }
+			public string DisplayName { get; set; }
+			public int Credits { get; set; }
+			public int Points { get; set; }
+			public double TitleScore { get; set; }
+			public string Token;
+			public readonly List<JsonObject> Transactions = new List<JsonObject>();
+		}
+
+		readonly Dictionary<string, Account> mAccounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, Account> mTokens = new Dictionary<string, Account>();
+
+		Account AddAccount(Account account)
+		{
+			account.DisplayName = account.DisplayName ?? account.FirstName + " " + account.LastName;
+			mAccounts[account.Email] = account;
+			return account;
+		}
+
+		string NewToken(Account account)
+		{
+			account.Token = Guid.NewGuid().ToString("N");
+			mTokens[account.Token] = account;
+			return account.Token;
+		}
+
+		/// <summary>The calls that need a signed-in player: an unknown token answers InvalidTokenId.</summary>
+		JsonObject WithAccount(JsonObject request, Func<Account, JsonObject> handler)
+		{
+			string token = request["TokenId"]?.GetValue<string>();
+			return token != null && mTokens.TryGetValue(token, out Account account) ? handler(account) : Result("InvalidTokenId");
+		}
+
+		void Transaction(Account account, string itemName, int credits)
+		{
+			account.Transactions.Insert(0, new JsonObject { ["Date"] = DateTime.UtcNow.ToString("s"), ["ItemName"] = itemName, ["Credits"] = credits });
+		}
+
+		JsonArray Transactions(Account account) { return new JsonArray(account.Transactions.Take(10).Select(t => (JsonNode)t.DeepClone()).ToArray()); }
+
+		JsonObject SignedIn(Account account)
+		{
+			return Answer(("TokenId", NewToken(account)), ("DisplayName", account.DisplayName), ("Credits", account.Credits),
+				("Points", account.Points), ("SupporterTitleScore", account.TitleScore));
+		}
+
+		JsonObject CreateUser(JsonObject request)
+		{
+			string email = request["Email"]?.GetValue<string>();
+			if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(request["Password"]?.GetValue<string>())) { return Result("InvalidUserInfo"); }
+			if (mAccounts.ContainsKey(email)) { return Result("EmailAddressInUse"); }
+			Account account = AddAccount(new Account
+			{
+				Email = email, Password = request["Password"].GetValue<string>(),
+				FirstName = request["FirstName"]?.GetValue<string>(), LastName = request["LastName"]?.GetValue<string>(),
+				Credits = (int)mSeed["StartCredits"]
+			});
+			Transaction(account, "Welcome gift", account.Credits);
+			return SignedIn(account);
+		}
+
+		JsonObject Login(JsonObject request)
+		{
+			if (!mAccounts.TryGetValue(request["Email"]?.GetValue<string>() ?? "", out Account account)) { return Result("IncorrectCredentials"); }
+			if (account.Password != request["Password"]?.GetValue<string>()) { return Result("IncorrectPassword"); }
+			return SignedIn(account);
+		}
+
+		JsonObject ChangeAccountInfo(Account account, JsonObject request)
+		{
+			if (account.Password != request["Password"]?.GetValue<string>()) { return Result("IncorrectPassword"); }
+			string email = request["Email"]?.GetValue<string>();
+			if (email != null && !email.Equals(account.Email, StringComparison.OrdinalIgnoreCase))
+			{
+				if (mAccounts.ContainsKey(email)) { return Result("EmailAddressInUse"); }
+				mAccounts.Remove(account.Email);
+				account.Email = email;
+				mAccounts[email] = account;
+			}
+			account.DisplayName = request["DisplayName"]?.GetValue<string>() ?? account.DisplayName;
+			account.Password = request["NewPassword"]?.GetValue<string>() ?? account.Password;
+			return Answer(("DisplayName", account.DisplayName));
+		}
+
+		JsonObject ChangeAccountInfo(JsonObject request) { return WithAccount(request, a => ChangeAccountInfo(a, request)); }
+
+		JsonObject Credits(Account account, bool transactions)
+		{
+			JsonObject answer = Answer(("Credits", account.Credits), ("Points", account.Points));
+			if (transactions) { answer["RecentTransactions"] = Transactions(account); }
+			return answer;
+		}
+
+		// ---- shop --------------------------------------------------------------------------
+
+		IEnumerable<JsonObject> SeedItems() { return mSeed["Items"].AsArray().Select(i => i.AsObject()); }
+
+		JsonArray Items()
+		{
+			var items = new JsonArray();
+			foreach (JsonObject item in SeedItems())
+			{
+				JsonObject copy = item.DeepClone().AsObject();
+				if (copy["AssetBundleURL"] != null) { copy["AssetBundleURL"] = copy["AssetBundleURL"].GetValue<string>().Replace("{url}", Url); }
+				items.Add(copy);
+			}
+			return items;
+		}
+
+		JsonObject Prices()
+		{
+			var prices = new JsonObject();
+			var points = new JsonObject();
+			foreach (JsonObject item in SeedItems())
+			{
+				prices[item["Id"].GetValue<string>()] = item["CurrentPrice"].DeepClone();
+				points[item["Id"].GetValue<string>()] = item["PointsPrice"].DeepClone();
+			}
+			return Answer(("Prices", prices), ("PointsPrices", points));
+		}
 
 		JsonObject InitGame(JsonObject request)
 		{
@@ -122,6 +267,10 @@ namespace Server
 		byte[] Served(string path)
 		{
 			string[] parts = path.Split('/');
+			if (parts.Length == 2 && parts[0] == "bundles" && mSeed["Bundles"][parts[1]] is JsonArray assets)
+			{
+				return Encoding.UTF8.GetBytes(string.Join("\n", assets.Select(a => a.GetValue<string>())));
+			}
 			if (parts.Length == 4 && parts[0] == "translations" && mSeed["Translations"][parts[2]] is JsonObject language)
 			{
 				if (parts[3] == "version.txt") { return Encoding.UTF8.GetBytes(language["Version"].ToString()); }

@@ -101,12 +101,7 @@ namespace UnityEngine
 			GUI.BeginFrame();
 			Broadcast("OnGUI");
 			RunRoutines(true);
-			while (sDestroyQueue.Count > 0)
-			{
-				Object[] queue = sDestroyQueue.ToArray();
-				sDestroyQueue.Clear();
-				foreach (Object o in queue) { DestroyNow(o); }
-			}
+			FlushDestroyQueue();
 			if (sPendingLevel >= 0)
 			{
 				int level = sPendingLevel;
@@ -114,6 +109,16 @@ namespace UnityEngine
 				LoadLevelNow(level, true);
 			}
 			Input.EndFrame();
+		}
+
+		static void FlushDestroyQueue()
+		{
+			while (sDestroyQueue.Count > 0)
+			{
+				Object[] queue = sDestroyQueue.ToArray();
+				sDestroyQueue.Clear();
+				foreach (Object o in queue) { DestroyNow(o); }
+			}
 		}
 
 		/// <summary>Sends a message to every active MonoBehaviour that has it, as the application does (OnApplicationPause, OnApplicationQuit).</summary>
@@ -448,6 +453,8 @@ namespace UnityEngine
 			Application.loadedLevel = index;
 			Build(build);
 			if (notify) { SendToAll("OnLevelWasLoaded", index); }
+			// Objects destroyed while the scene loads (duplicates of kept singletons) are gone before its first frame.
+			FlushDestroyQueue();
 		}
 
 		// ---- Instantiate -----------------------------------------------------------------
