@@ -24,6 +24,9 @@ namespace Example
 			AudioSource.OnPlayed += (source, clip, volume) => mOut.WriteLine("sound  " + clip.name + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			Sound.RegisterBank();
 			Engine.RegisterScene(0, () => MenuScene.Create(settings));
+			Engine.RegisterScene(1, MatchScene.Create);
+			MatchScene.RegisterPrefabs();
+			if (settings.Seed.HasValue) { UnityEngine.Random.seed = settings.Seed.Value; }
 			Engine.LoadFirstScene(0);
 		}
 
@@ -110,9 +113,19 @@ namespace Example
 					if (t.GetComponent<Popup>() != null) { mOut.WriteLine("popup  " + path); }
 					string text = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<SpriteText>()?.Text ?? t.GetComponent<TextMesh>()?.text;
 					if (!string.IsNullOrEmpty(text)) { mOut.WriteLine("text   " + path + ": " + text.Replace("\n", "\\n")); }
+					float? bar = t.GetComponent<UIProgressBar>()?.Value ?? t.GetComponent<UISlider>()?.Value;
+					if (bar.HasValue) { mOut.WriteLine("bar    " + path + ": " + bar.Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)); }
 					AutoSpriteControlBase control = t.GetComponent<AutoSpriteControlBase>();
 					if (control != null && control.controlIsEnabled) { mOut.WriteLine("button " + path); }
 				}
+			}
+			BallMovement ball = UnityEngine.Object.FindObjectOfType<BallMovement>();
+			if (ball != null)
+			{
+				StageTarget next = UnityEngine.Object.FindObjectsOfType<StageTarget>().Where(x => x.Z > ball.Position.z - 3f).OrderBy(x => x.Z).FirstOrDefault();
+				mOut.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "ball   x {0:0.0} z {1:0.0} speed {2:0.00}{3}, supporters {4}, session score {5:0}",
+					ball.Position.x, ball.Position.z, BallMovement.Velocity, next != null ? string.Format(System.Globalization.CultureInfo.InvariantCulture, ", next target x {0:0.0} z {1:0.0}", next.transform.position.x, next.Z) : "",
+					SupporterTicker.Score, ScoreHandler.Score));
 			}
 			ICPlayer player = AccountHandler.IsLoggedIn ? ICPlayerManager.GetCurrentUsedPlayer() : null;
 			PlayerAssets assets = player != null ? AssetBundleManager.GetPlayerAsset(player.LogicalIndex) : null;

@@ -46,12 +46,10 @@ namespace Example
 			LanguagePopup(Go("Language").transform);
 			Add<SyncedWebLanguageRequester>(Go("SyncedWebLanguageRequester"), r => r.langUrl = settings.ServerUrl + "translations");
 
-			GameObject spinning = Go("SpinningFootballManager");
-			Add<SpinningFootballManager>(spinning, s =>
-			{
-				s.mSpinningFootball = Popup<Popup>("SpinningFootball", spinning.transform);
-				s.mHintText = Text("Hint", s.mSpinningFootball.transform);
-			});
+			Spinner();
+			GameObject templates = Go("ChallengeDataHandler");
+			Add<ChallengeDataHandler>(templates, c => c.mTemplates = new[] { "Qualifying", "QuarterFinal", "SemiFinal", "Final" }
+				.Select((league, i) => MatchScene.Template(templates.transform, league, i)).ToArray());
 
 			GameObject menu = Go("Menu");
 			MenuManager manager = Add<MenuManager>(menu, m => m.mDefaultScreen = "_01Splash");
@@ -65,6 +63,16 @@ namespace Example
 				Screen("_07SignIn", SignIn(menu.transform)),
 				Screen("_08Profile", Profile(menu.transform, players)),
 			};
+		}
+
+		public static void Spinner()
+		{
+			GameObject spinning = Go("SpinningFootballManager");
+			Add<SpinningFootballManager>(spinning, s =>
+			{
+				s.mSpinningFootball = Popup<Popup>("SpinningFootball", spinning.transform);
+				s.mHintText = Text("Hint", s.mSpinningFootball.transform);
+			});
 		}
 
 		static TeamData Team(Settings settings)
@@ -270,7 +278,7 @@ namespace Example
 			root.GetComponent<LanguageSettingsManager>().mPopup = LanguageChoice;
 		}
 
-		static void ChoicePopups(Transform root)
+		public static void ChoicePopups(Transform root)
 		{
 			Add<ChoicePopups>(root.gameObject, c =>
 			{
@@ -297,7 +305,7 @@ namespace Example
 			return Text("Label", button.transform);
 		}
 
-		static void TextScrollPopups(Transform root)
+		public static void TextScrollPopups(Transform root)
 		{
 			Add<TextScrollPopups>(root.gameObject, t =>
 			{

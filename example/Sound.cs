@@ -8,13 +8,28 @@ namespace Example
 {
 	static class Sound
 	{
-		public const int Click = 0, Ambience = 1, Unlock = 2;
+		public const int Click = 0, Ambience = 1, Unlock = 2, CrowdLow = 3, CrowdMid = 4, CrowdHigh = 5, KickNormal = 6, KickStrong = 7,
+			CrowdCheer = 8, TargetHit = 9, Goal = 10, CrowdMiss = 11, DefenderHit = 12, GoalieLaugh = 13, GoalieHit = 14, Pickup = 15, ScoreCount = 16;
 
 		static readonly Sound_[] Bank =
 		{
 			new Sound_("ButtonClick", SoundFamily.OneShot, SoundCategory.GUI_Button),
 			new Sound_("StadiumAmbience", SoundFamily.Loop, SoundCategory.GUI_Event),
 			new Sound_("PlayerUnlocked", SoundFamily.OneShot, SoundCategory.GUI_Event),
+			new Sound_("CrowdLow", SoundFamily.Loop, SoundCategory.Feedback),
+			new Sound_("CrowdMid", SoundFamily.Loop, SoundCategory.Feedback),
+			new Sound_("CrowdHigh", SoundFamily.Loop, SoundCategory.Feedback),
+			new Sound_("KickNormal", SoundFamily.OneShot, SoundCategory.Player),
+			new Sound_("KickStrong", SoundFamily.OneShot, SoundCategory.Player),
+			new Sound_("CrowdCheer", SoundFamily.OneShot, SoundCategory.Feedback),
+			new Sound_("TargetHit", SoundFamily.OneShot, SoundCategory.Feedback),
+			new Sound_("Goal", SoundFamily.OneShot, SoundCategory.Feedback),
+			new Sound_("CrowdMiss", SoundFamily.OneShot, SoundCategory.Feedback),
+			new Sound_("DefenderHit", SoundFamily.OneShot, SoundCategory.Cartoon),
+			new Sound_("GoalieLaugh", SoundFamily.OneShot, SoundCategory.Cartoon),
+			new Sound_("GoalieHit", SoundFamily.OneShot, SoundCategory.Cartoon),
+			new Sound_("SupporterPickup", SoundFamily.OneShot, SoundCategory.Feedback),
+			new Sound_("ScoreCount", SoundFamily.OneShot, SoundCategory.GUI_Event),
 		};
 
 		struct Sound_

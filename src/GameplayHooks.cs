@@ -1,10 +1,12 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Joins the menus and the match scene: starts a session, hands the score and retry screens their
-/// data, replays a bought retry and ends the session.
+/// data, replays a bought retry and ends the session. In the match scene its instance answers the
+/// score summary's buttons.
 /// </summary>
-public static class GameplayHooks
+public class GameplayHooks : MonoBehaviour
 {
 	private const string SCORE_SCREEN = "_09ScoreSummary";
 	private const string RETRY_SCREEN = "_10Retry";
@@ -84,6 +86,25 @@ public static class GameplayHooks
 		GameController.IsAbort = abort;
 		GameController.SetState(GameState.Done);
 		BonusData.Clear();
+	}
+
+	public void NextShot()
+	{
+		GameController.NextShot();
+	}
+
+	/// <summary>
+	/// Leaving before the last shot aborts the session.
+	/// </summary>
+	public void QuitSession()
+	{
+		SessionDone(true);
+		BackToMenu();
+	}
+
+	public void BackToMenu()
+	{
+		LoadingController.Load((int)SceneType._00PreLogin);
 	}
 
 	/// <summary>

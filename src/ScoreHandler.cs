@@ -69,6 +69,7 @@ public class ScoreHandler : MonoBehaviour
 		// array.
 		mInputs = 10;
         mCurrentTarget = 0;
+        mAssignDone = 0;
         mCurrentShotScore = 0;
 
         mFeedbackLevels = new float[9];

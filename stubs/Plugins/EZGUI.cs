@@ -58,7 +58,8 @@ public class AutoSpriteControlBase : SpriteRoot, IUIObject
 	public string methodToInvoke = "";
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
 	public float delay;
-	public bool controlIsEnabled { get; set; } = true;
+	public bool m_controlIsEnabled = true;
+	public bool controlIsEnabled { get { return m_controlIsEnabled; } set { m_controlIsEnabled = value; } }
 	public SpriteText spriteText { get { return GetComponentInChildren<SpriteText>(true); } }
 	public string Text
 	{

@@ -283,6 +283,13 @@ namespace UnityEngine
 		internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
 		public AnimationEvent[] events { get { return mEvents.ToArray(); } set { mEvents.Clear(); mEvents.AddRange(value); } }
 		public void AddEvent(AnimationEvent e) { mEvents.Add(e); }
+		internal readonly List<(string Path, Type Type, string Property, AnimationCurve Curve)> mCurves = new List<(string, Type, string, AnimationCurve)>();
+		/// <summary>Animates a float field or property of a component at the path below the animated object.</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			mCurves.RemoveAll(c => c.Path == relativePath && c.Type == type && c.Property == propertyName);
+			if (curve != null) { mCurves.Add((relativePath, type, propertyName, curve)); }
+		}
 		public static AnimationClip Create(string name, float length, params AnimationEvent[] events)
 		{
 			var clip = new AnimationClip { name = name, length = length };
@@ -345,7 +352,21 @@ namespace UnityEngine
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 		public void Rewind() { foreach (AnimationState s in mStates) { s.time = 0f; } }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) { s.time = 0f; } }
-		public void Sample() { }
+		public void Sample() { foreach (AnimationState s in mStates.Where(s => s.enabled)) { SampleCurves(s, s.time); } }
+
+		void SampleCurves(AnimationState s, float time)
+		{
+			foreach (var c in s.clip.mCurves)
+			{
+				Transform target = c.Path == "" ? transform : transform.Find(c.Path);
+				Component component = target?.GetComponent(c.Type);
+				if (component == null) { continue; }
+				object value = c.Curve.Evaluate(Mathf.Min(time, s.length));
+				var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				System.Reflection.FieldInfo field = c.Type.GetField(c.Property, flags);
+				if (field != null) { field.SetValue(component, value); } else { c.Type.GetProperty(c.Property, flags)?.SetValue(component, value); }
+			}
+		}
 
 		internal override void EngineEnable()
 		{
@@ -363,6 +384,7 @@ namespace UnityEngine
 				s.time += dt * s.speed;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				float length = s.length;
+				SampleCurves(s, s.time);
 				foreach (AnimationEvent e in s.clip.mEvents.OrderBy(e => e.time).ToArray())
 				{
 					if ((e.time > before || (before == 0f && e.time == 0f)) && e.time <= s.time) { Fire(e); }

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The practice match scene, built in this process by the example host, for the scoring rules.</summary>
+	public class MatchFixture : IDisposable
+	{
+		readonly Server.GameServer mServer = new Server.GameServer();
+
+		public MatchFixture()
+		{
+			var settings = new Example.Settings { ServerUrl = mServer.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) };
+			var host = new Example.Host(settings, TextWriter.Null);
+			foreach (string command in "wait 2; tap Menu/_02MainMenu/PracticeButton; wait 1; tap HowToPlay/DoneButton; wait 0.5".Split("; ")) { host.Run(command); }
+		}
+
+		public void Dispose() { mServer.Dispose(); }
+	}
+
+	public class ScoringTests : IClassFixture<MatchFixture>
+	{
+		public ScoringTests(MatchFixture match)
+		{
+			ScoreHandler.BeginSession();
+			ScoreHandler.BeginShot(0.5f);
+			ScoreHandler.RegisterCurrentTarget(UnityEngine.Object.FindObjectOfType<StageTarget>());
+		}
+
+		static ShotResult Shot { get { return ScoreHandler.SessionResult.mShots[0]; } }
+
+		[Fact]
+		public void SpinAndPrecisionScoreByDistanceAndMoveThePowerBar()
+		{
+			ScoreHandler.RegisterSpin(1.0, false);
+			ScoreHandler.RegisterPrecision(0.25);
+			Assert.Equal(15000, Shot.mSpinnScore, 3);
+			Assert.Equal(10000, Shot.mPrecisionScore, 3);
+			// (0.5 + 0.35 / 10 + 0.625 / 10) * (0.625 + 4) / 5
+			Assert.Equal(0.5526875f, BallMovement.Velocity, 4);
+
+			ScoreHandler.RegisterSpin(0.0625, true);
+			ScoreHandler.RegisterPrecision(0.0);
+			Assert.Equal(15000, Shot.mSpinnScore, 3);
+			Assert.Equal(10000, Shot.mPrecisionScore, 3);
+		}
+
+		[Fact]
+		public void FeedbackIndexIsTheHighestLevelReached()
+		{
+			Assert.Equal(0, ScoreHandler.GetFeedbackIndex(0.39));
+			Assert.Equal(1, ScoreHandler.GetFeedbackIndex(0.41));
+			Assert.Equal(5, ScoreHandler.GetFeedbackIndex(0.85));
+			Assert.Equal(8, ScoreHandler.GetFeedbackIndex(1.0));
+		}
+
+		[Fact]
+		public void InterceptsCostPowerDownToZero()
+		{
+			ScoreHandler.RegisterIntercept();
+			Assert.Equal(0.1f, BallMovement.Velocity, 4);
+			ScoreHandler.RegisterIntercept();
+			Assert.Equal(0f, BallMovement.Velocity);
+			Assert.True(Shot.mScoreResults[0].Intercept);
+		}
+
+		[Fact]
+		public void AGoalScoresTheShotTimesThePowerBarAndAMissScoresNothing()
+		{
+			ScoreHandler.RegisterSpin(1.0, false);
+			ScoreHandler.RegisterPrecision(1.0);
+			double bar = BallMovement.Velocity;
+			double goal = ScoreHandler.EndShot(true, 7);
+			Assert.Equal(30000 * (1 + bar), goal, 0);
+			Assert.Equal(7, Shot.mPickupScore);
+			Assert.Equal(goal, ScoreHandler.Score);
+
+			ScoreHandler.BeginShot(0.5f);
+			ScoreHandler.RegisterSpin(1.0, false);
+			Assert.Equal(0, ScoreHandler.EndShot(false, 7));
+			Assert.Equal(goal, ScoreHandler.Score);
+			Assert.False(ScoreHandler.SessionResult.mShots[1].mGoal);
+		}
+	}
+}
