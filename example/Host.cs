@@ -17,12 +17,19 @@ namespace Example
 		public Host(Settings settings, TextWriter output)
 		{
 			mOut = output;
+			Engine.Reset();
 			Directory.CreateDirectory(settings.DataDir);
 			Application.persistentDataPath = settings.DataDir;
 			Application.dataPath = System.IO.Path.Combine(settings.DataDir, "Data");
 			Debug.Logged += (type, text) => Console.Error.WriteLine(type + ": " + text);
 			AudioSource.OnPlayed += (source, clip, volume) => mOut.WriteLine("sound  " + clip.name + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			Sound.RegisterBank();
+			// The store's products, as the Play console would list them for the game.
+			GoogleIAB.Products.Clear();
+			foreach (var (id, title, price) in new[] { ("tokens_100", "100 tokens", "$0.99"), ("tokens_550", "550 tokens", "$4.99"), ("tokens_1200", "1200 tokens", "$9.99"), ("tokens_starter", "Starter pack", "$0.99"), ("tokens_50", "50 tokens", "$0.49") })
+			{
+				GoogleIAB.Products.Add(new GoogleSkuInfo { productId = id, title = title + " (Striker)", price = price, description = title });
+			}
 			Engine.RegisterScene(0, () => MenuScene.Create(settings));
 			Engine.RegisterScene(1, MatchScene.Create);
 			MatchScene.RegisterPrefabs();
@@ -68,9 +75,17 @@ namespace Example
 		public void Step(int frames) { for (int i = 0; i < frames; i++) { Engine.Step(Frame); } }
 		public void Wait(float seconds) { Step(Mathf.Max(1, Mathf.RoundToInt(seconds / Frame))); }
 
+		/// <summary>The object at a path as show prints it; "path#2" is the second object with that path.</summary>
+		static GameObject Find(string path)
+		{
+			int hash = path.LastIndexOf('#'), index = 1;
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n)) { index = n; path = path.Substring(0, hash); }
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy && Path(g.transform) == path).Skip(index - 1).FirstOrDefault();
+		}
+
 		void Tap(string path)
 		{
-			GameObject go = GameObject.Find(path);
+			GameObject go = Find(path);
 			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
 			if (control == null) { mOut.WriteLine("no control at " + path); return; }
 			if (!control.Tap()) { mOut.WriteLine("control takes no input: " + path); }
@@ -105,11 +120,14 @@ namespace Example
 		/// <summary>The texts that show, the open popups, and the controls that take a tap, each with its path.</summary>
 		public void Show()
 		{
+			var seen = new Dictionary<string, int>();
 			foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
 			{
 				foreach (Transform t in Descendants(root.transform).Where(t => t.gameObject.activeInHierarchy))
 				{
 					string path = Path(t);
+					seen[path] = seen.TryGetValue(path, out int count) ? count + 1 : 1;
+					if (seen[path] > 1) { path += "#" + seen[path]; }
 					if (t.GetComponent<Popup>() != null) { mOut.WriteLine("popup  " + path); }
 					string text = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<SpriteText>()?.Text ?? t.GetComponent<TextMesh>()?.text;
 					if (!string.IsNullOrEmpty(text)) { mOut.WriteLine("text   " + path + ": " + text.Replace("\n", "\\n")); }

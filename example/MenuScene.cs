@@ -44,6 +44,7 @@ namespace Example
 				Add<BackDismissPopup>(t.mToast.gameObject);
 			});
 			LanguagePopup(Go("Language").transform);
+			TokenShop(Go("GetTokens"));
 			Add<SyncedWebLanguageRequester>(Go("SyncedWebLanguageRequester"), r => r.langUrl = settings.ServerUrl + "translations");
 
 			Spinner();
@@ -151,6 +152,12 @@ namespace Example
 				m.GoOnlineButton = SwitchScreen("GoOnlineButton", t, "BUTTON_GO_ONLINE", "_01Splash").gameObject;
 				m.GameCenterButton = Go("GameCenterButton", t, false);
 			});
+			Button<ButtonShowGetTokens>("GetTokensButton", t, "BUTTON_GET_TOKENS", b =>
+			{
+				b.mNotification = Add<AnimatedObject>(Go("SpecialOfferNotice", b.transform));
+				Tag("Text", b.mNotification.transform, "STAMP_SPECIAL_OFFER");
+				Add<Animation>(b.mNotification.gameObject, a => { a.playAutomatically = false; a.clip = Clip("anim_specialOffer", 1f); a.clip.wrapMode = WrapMode.Loop; a.AddClip(a.clip, a.clip.name); });
+			});
 			GameObject arenas = Go("Arenas", t);
 			GameObject arenaButton = Go("ArenaButton", t);
 			Sprite("Label", arenaButton.transform);
@@ -253,6 +260,59 @@ namespace Example
 				p.mPlayerInfo = System.Linq.Enumerable.Range(0, 7).Select(_ => new PlayerInfo { mName = names[i] }).ToArray();
 				p.mUnlockSound = Example.Sound.Effect(p.gameObject, Example.Sound.Unlock);
 			})).ToArray()).mPlayers;
+		}
+
+		/// <summary>The token shop popup with its rows: need more money, description, and one a pack.</summary>
+		static void TokenShop(GameObject root)
+		{
+			GetTokensManager manager = Add<GetTokensManager>(root);
+			Popup popup = Popup<Popup>("GetTokensPopup", root.transform, p =>
+			{
+				Add<BackDismissPopup>(p.gameObject, d => d.mPopup = p);
+				Add<BlockBackToMenu>(p.gameObject);
+			});
+			Transform t = popup.transform;
+			manager.mPopup = popup;
+			manager.mTeamText = Sprite("Team", t);
+			manager.mCurrentTokensText = Sprite("Tokens", t);
+			manager.mLoadingObject = Tag("Loading", t, "SPLASH_LOADING").gameObject;
+			manager.mErrorMessageObject = Go("Message", t);
+			manager.mErrorMessage = Text("Text", manager.mErrorMessageObject.transform);
+			manager.mSelectionObject = Go("Selection", t);
+			manager.mSelectionScroll = Add<UIScrollList>(Go("Scroll", manager.mSelectionObject.transform));
+			manager.mSelectionMarker = Go("SelectionMarker", manager.mSelectionObject.transform);
+			manager.mConfirmButton = Invoker("ConfirmButton", t, "BUTTON_CONFIRM_PURCHASE", manager, "Confirm").gameObject;
+			Invoker("HistoryButton", t, "BUTTON_TRANSACTION_HISTORY", manager, "ShowTransactionHistory");
+			Invoker("CloseButton", t, "BUTTON_CLOSE", popup, "Deactivate");
+			manager.mNeedMoneyTemplate = Row("NeedMoreMoneyRow", "TOKENS_NEED_MORE_MONEY");
+			manager.mDescriptionTemplate = Row("DescriptionRow", "TOKENS_DESCRIPTION");
+			manager.mSelectionTemplate = Engine.Prefab(() =>
+			{
+				GameObject row = Go("PackRow");
+				Add<UIListItemContainer>(row);
+				Add<SelectTokenHelper>(row, h =>
+				{
+					h.mTitle = Text("Title", row.transform);
+					h.mTotalAmount = Sprite("Amount", row.transform);
+					h.mPrice = Sprite("Price", row.transform);
+					h.mStampSpecialOffer = Text("SpecialOffer", row.transform);
+					h.mStampBestValue = Text("BestValue", row.transform);
+					h.mTokenIcons = new[] { new SelectTokenHelper.TokensIcon { mID = "Chest of tokens", mObject = Go("ChestIcon", row.transform) } };
+					h.mButtonSelectTokenPurchase = Button<ButtonSelectTokenPurchase>("SelectButton", row.transform, "BUTTON_SELECT");
+				});
+				return row;
+			});
+		}
+
+		static GameObject Row(string name, string tag)
+		{
+			return Engine.Prefab(() =>
+			{
+				GameObject row = Go(name);
+				Add<UIListItemContainer>(row);
+				Tag("Text", row.transform, tag);
+				return row;
+			});
 		}
 
 		static LanguageChoicePopup LanguageChoice;

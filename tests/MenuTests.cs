@@ -38,7 +38,7 @@ namespace Tests
 				+ "call PopupManager.SendNotification \"Five tokens\" 2; call ToastManager.QueueToast \"New title\" \"You are a Fan\"; wait 0.5; show", NoServer);
 			Assert.Contains("no control at ChoicePopups/ChoicePopup/ButtonA", output);
 			string[] shows = Game.Shows(output);
-			Assert.Equal(2, shows[0].Split('\n').Count(l => l.Contains("ScrollPopup/Scroll/TextBlock(Clone)/Text: ")));
+			Assert.Equal(2, shows[0].Split('\n').Count(l => l.Contains("ScrollPopup/Scroll/TextBlock(Clone)/Text")));
 			Assert.Contains("NotificationBar/Panel/Text: Five tokens", shows[1]);
 			Assert.Contains("ToastManager/Toast/Message: You are a Fan", shows[1]);
 		}

@@ -5,6 +5,10 @@ using Xunit;
 
 namespace Tests
 {
+	/// <summary>Tests that run the engine in this process take turns: it is one player.</summary>
+	[CollectionDefinition("Engine")]
+	public class EngineCollection { }
+
 	/// <summary>The practice match scene, built in this process by the example host, for the scoring rules.</summary>
 	public class MatchFixture : IDisposable
 	{
@@ -20,6 +24,7 @@ namespace Tests
 		public void Dispose() { mServer.Dispose(); }
 	}
 
+	[Collection("Engine")]
 	public class ScoringTests : IClassFixture<MatchFixture>
 	{
 		public ScoringTests(MatchFixture match)

@@ -5,8 +5,29 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace P31RestKit { static class Namespace { } }
+
+/// <summary>The plug-ins answer on a later frame, as a native plug-in's message reaches the game.</summary>
+class PluginCallbacks : MonoBehaviour
+{
+	static readonly Queue<Action> sQueue = new Queue<Action>();
+	static PluginCallbacks sInstance;
+	public static void Later(Action callback)
+	{
+		if (sInstance == null)
+		{
+			sInstance = new GameObject("PluginCallbacks").AddComponent<PluginCallbacks>();
+			DontDestroyOnLoad(sInstance.gameObject);
+		}
+		sQueue.Enqueue(callback);
+	}
+	void Update()
+	{
+		for (int n = sQueue.Count; n > 0; n--) { sQueue.Dequeue()(); }
+	}
+}
 namespace SCWebLocator { static class Namespace { } }
 
 namespace Prime31
@@ -22,7 +43,7 @@ namespace Prime31
 	{
 		public static event Action sessionOpenedEvent;
 		public static event Action<P31Error> loginFailedEvent;
-		internal static void LoginFailed(string why) { loginFailedEvent?.Invoke(new P31Error(why)); }
+		internal static void LoginFailed(string why) { PluginCallbacks.Later(() => loginFailedEvent?.Invoke(new P31Error(why))); }
 	}
 
 	public static class FacebookAndroid
@@ -73,12 +94,12 @@ public static class GoogleIABManager
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
-	internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
-	internal static void InventoryQueried(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
-	internal static void PurchaseSucceeded(GooglePurchase p) { purchaseSucceededEvent?.Invoke(p); }
-	internal static void PurchaseFailed(string error, int code) { purchaseFailedEvent?.Invoke(error, code); }
-	internal static void ConsumeSucceeded(GooglePurchase p) { consumePurchaseSucceededEvent?.Invoke(p); }
-	internal static void ConsumeFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
+	internal static void BillingSupported() { PluginCallbacks.Later(() => billingSupportedEvent?.Invoke()); }
+	internal static void InventoryQueried(List<GooglePurchase> p, List<GoogleSkuInfo> s) { PluginCallbacks.Later(() => queryInventorySucceededEvent?.Invoke(p, s)); }
+	internal static void PurchaseSucceeded(GooglePurchase p) { PluginCallbacks.Later(() => purchaseSucceededEvent?.Invoke(p)); }
+	internal static void PurchaseFailed(string error, int code) { PluginCallbacks.Later(() => purchaseFailedEvent?.Invoke(error, code)); }
+	internal static void ConsumeSucceeded(GooglePurchase p) { PluginCallbacks.Later(() => consumePurchaseSucceededEvent?.Invoke(p)); }
+	internal static void ConsumeFailed(string error) { PluginCallbacks.Later(() => consumePurchaseFailedEvent?.Invoke(error)); }
 }
 
 public static class GoogleIAB

@@ -51,6 +51,8 @@ namespace Server
 			mEndpoints["gettitlescore"] = r => WithAccount(r, a => Answer(("TitleScore", a.TitleScore)));
 			mEndpoints["getprices"] = r => WithAccount(r, a => Prices());
 			mEndpoints["getitems"] = r => WithAccount(r, a => Answer(("Items", Items())));
+			mEndpoints["listmarketitems"] = r => Answer(("MarketItems", mSeed["MarketItems"].DeepClone()));
+			mEndpoints["addcreditsandroid"] = r => WithAccount(r, a => AddCredits(a, r["Credits"].GetValue<int>()));
 			foreach (JsonNode seeded in mSeed["Accounts"].AsArray()) { AddAccount(seeded.Deserialize<Account>()); }
 			mListener.Start();
 			mThread = new Thread(Serve) { IsBackground = true };
@@ -203,6 +205,13 @@ namespace Server
 			JsonObject answer = Answer(("Credits", account.Credits), ("Points", account.Points));
 			if (transactions) { answer["RecentTransactions"] = Transactions(account); }
 			return answer;
+		}
+
+		JsonObject AddCredits(Account account, int credits)
+		{
+			account.Credits += credits;
+			Transaction(account, "Token purchase", credits);
+			return Answer(("Credits", account.Credits), ("SupporterTitleScore", account.TitleScore), ("RecentTransactions", Transactions(account)));
 		}
 
 		// ---- shop --------------------------------------------------------------------------

@@ -249,11 +249,15 @@ namespace UnityEngine
 		{
 			var key = (type, name, withArgument);
 			if (sMethods.TryGetValue(key, out MethodInfo found)) { return found; }
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+			// Instance methods first; a static method of the script's class answers too, as in Unity.
+			foreach (BindingFlags kind in new[] { BindingFlags.Instance, BindingFlags.Static })
 			{
-				MethodInfo[] all = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(m => m.Name == name && m.GetParameters().Length <= 1).ToArray();
-				found = all.FirstOrDefault(m => m.GetParameters().Length == (withArgument ? 1 : 0)) ?? all.FirstOrDefault();
+				for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+				{
+					MethodInfo[] all = t.GetMethods(kind | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.Where(m => m.Name == name && m.GetParameters().Length <= 1).ToArray();
+					found = all.FirstOrDefault(m => m.GetParameters().Length == (withArgument ? 1 : 0)) ?? all.FirstOrDefault();
+				}
 			}
 			sMethods[key] = found;
 			return found;
@@ -280,7 +284,7 @@ namespace UnityEngine
 		{
 			ParameterInfo[] ps = method.GetParameters();
 			object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-			try { return method.Invoke(m, args); }
+			try { return method.Invoke(method.IsStatic ? null : m, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			catch (ArgumentException e) { Debug.LogException(e); }
 			return null;

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Engine")]
+	public class TokenShopTests
+	{
+		const string Shop = "wait 2; call AccountHandler.SignIn fan@example.com secret; wait 2; tap TextScrollPopups/SmallScrollPopup/Close; wait 4; "
+			+ "tap Menu/_02MainMenu/GetTokensButton; wait 1; ";
+		const string Rows = "GetTokens/GetTokensPopup/Selection/Scroll/PackRow(Clone)/";
+
+		[Fact]
+		public void PacksAreListedByAmountAndTheBillingStandInRefusesThePurchase()
+		{
+			string[] shows = Game.Shows(Game.Run(Shop + "show; tap " + Rows + "SelectButton#3; wait 0.5; tap GetTokens/GetTokensPopup/ConfirmButton; wait 0.5; show"));
+			string[] amounts = shows[0].Split('\n').Where(l => l.Contains("/Amount")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+			Assert.Equal(new[] { "100", "300", "550", "1200" }, amounts);
+			Assert.Contains(Rows + "SpecialOffer: [Special offer]", shows[0]);
+			Assert.Contains(Rows + "BestValue: [Best value]", shows[0]);
+			Assert.Contains("Message/Text: The store answered: Purchase refused", shows[1]);
+			Assert.Contains("credits 120,", shows[1]);
+		}
+
+		[Fact]
+		public void APaidPurchaseAddsTheCredits()
+		{
+			using (var server = new Server.GameServer())
+			{
+				var output = new StringWriter();
+				var host = new Example.Host(new Example.Settings { ServerUrl = server.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) }, output);
+				foreach (string command in (Shop + "tap " + Rows + "SelectButton#3").Split("; ")) { host.Run(command); }
+				GoogleIAB.PayNextPurchaseForTest();
+				foreach (string command in "tap GetTokens/GetTokensPopup/ConfirmButton; wait 1; tap GetTokens/GetTokensPopup/HistoryButton; wait 1; show".Split("; ")) { host.Run(command); }
+				Assert.Equal(670, Wallet.Credits);
+				Assert.Contains("Token purchase", output.ToString());
+			}
+		}
+	}
+}
