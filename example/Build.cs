@@ -87,6 +87,17 @@ namespace Example
 			return popup;
 		}
 
+		/// <summary>Sets a serialized field the scene file holds, private ones included.</summary>
+		public static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		public static object Get(object target, string field)
+		{
+			return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+		}
+
 		public static Renderer Quad(string name, Transform parent)
 		{
 			return Add<MeshRenderer>(Go(name, parent), r => r.material = new Material { name = name });

@@ -21,6 +21,7 @@ namespace Example
 			Directory.CreateDirectory(settings.DataDir);
 			Application.persistentDataPath = settings.DataDir;
 			Application.dataPath = System.IO.Path.Combine(settings.DataDir, "Data");
+			Directory.CreateDirectory(Application.dataPath);
 			Debug.Logged += (type, text) => Console.Error.WriteLine(type + ": " + text);
 			AudioSource.OnPlayed += (source, clip, volume) => mOut.WriteLine("sound  " + clip.name + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			Sound.RegisterBank();
@@ -32,7 +33,9 @@ namespace Example
 			}
 			Engine.RegisterScene(0, () => MenuScene.Create(settings));
 			Engine.RegisterScene(1, MatchScene.Create);
+			Engine.RegisterScene(2, ToolsScene.Create);
 			MatchScene.RegisterPrefabs();
+			ChallengeScreens.RegisterPrefabs();
 			if (settings.Seed.HasValue) { UnityEngine.Random.seed = settings.Seed.Value; }
 			Engine.LoadFirstScene(0);
 		}
@@ -55,6 +58,8 @@ namespace Example
 					case "release": Input.Release(Key(arg)); Step(1); break;
 					case "call": Call(arg); Step(1); break;
 					case "show": Show(); break;
+					case "type": GUI.TypeText(arg); Step(1); break;
+					case "press": GUI.Press(arg); Step(1); break;
 					default: mOut.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}

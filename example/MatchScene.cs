@@ -31,6 +31,7 @@ namespace Example
 			MenuScene.ChoicePopups(Go("ChoicePopups").transform);
 			MenuScene.TextScrollPopups(Go("TextScrollPopups").transform);
 			MenuScene.Spinner();
+			MenuScene.TokenShop(Go("GetTokens"));
 
 			GameObject ballObject = Go("Ball");
 			ballObject.tag = "Player";
@@ -392,7 +393,8 @@ namespace Example
 		static void ScoreScreens(GameObject menu)
 		{
 			GameplayHooks hooks = Add<GameplayHooks>(menu);
-			GameObject summary = Go("_09ScoreSummary", menu.transform, false);
+			// The screens wake with the scene; the menu manager hides them at its start.
+			GameObject summary = Go("_09ScoreSummary", menu.transform);
 			Transform t = summary.transform;
 			Animation anim = Add<Animation>(summary, a => a.playAutomatically = false);
 			foreach (string name in new[] { "ScoreAnim", "FailAnim" })
@@ -436,7 +438,23 @@ namespace Example
 				s.mForwardToSelectChallenge = ToChallenges("ChallengesButton", t, hooks, "BackToMenu");
 				s.mCancelToSelectChallenge = ToChallenges("QuitToChallengesButton", t, hooks, "QuitSession");
 			});
-			Add<MenuManager>(menu, m => m.mScreens = new[] { new MenuScreen { screenID = "_09ScoreSummary", screenObject = summary } });
+			GameObject retry = Go("_10Retry", menu.transform);
+			RetryController retryController = Add<RetryController>(retry, r =>
+			{
+				r.mChallengeTitle = Text("Title", retry.transform);
+				Tag("Question", retry.transform, "RETRY_QUESTION");
+				r.mCost0 = Sprite("Cost", retry.transform);
+				r.mShotIndicators = ShotBalls(retry.transform);
+				r.mLeagueIndicator = Add<IndicateIndex>(Go("League", retry.transform), l => l.mObjects = new[] { "Qualifying", "QuarterFinal", "SemiFinal", "Final" }.Select(n => Go(n, l.transform)).ToArray());
+			});
+			GameObject retryButton = Invoker("RetryButton", retry.transform, "BUTTON_RETRY", retryController, "Retry").gameObject;
+			retryController.mCost1 = Sprite("Cost", retryButton.transform);
+			Invoker("GiveUpButton", retry.transform, "BUTTON_GIVE_UP", retryController, "GiveUp");
+			Add<MenuManager>(menu, m => m.mScreens = new[]
+			{
+				new MenuScreen { screenID = "_09ScoreSummary", screenObject = summary },
+				new MenuScreen { screenID = "_10Retry", screenObject = retry },
+			});
 		}
 
 		static SpriteText Line(Transform parent, string labelTag)

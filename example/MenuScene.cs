@@ -61,6 +61,8 @@ namespace Example
 				Screen("_02MainMenu", MainMenu(menu.transform)),
 				Screen("_03Offline", Offline(menu.transform)),
 				Screen("_04Settings", Settings(menu.transform)),
+				Screen("_05SelectChallenge", ChallengeScreens.SelectChallenge(menu.transform)),
+				Screen("_06LockerRoom", ChallengeScreens.LockerRoom(menu.transform)),
 				Screen("_07SignIn", SignIn(menu.transform)),
 				Screen("_08Profile", Profile(menu.transform, players)),
 			};
@@ -263,7 +265,7 @@ namespace Example
 		}
 
 		/// <summary>The token shop popup with its rows: need more money, description, and one a pack.</summary>
-		static void TokenShop(GameObject root)
+		public static void TokenShop(GameObject root)
 		{
 			GetTokensManager manager = Add<GetTokensManager>(root);
 			Popup popup = Popup<Popup>("GetTokensPopup", root.transform, p =>

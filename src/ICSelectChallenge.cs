@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 /// <summary>
-/// The select-challenge screen. Going forward picks the snapped challenge: its name, the league of
+/// The select-challenge screen. The snapped challenge is the one picked: its name, the league of
 /// its current round and its ID for the start of the game.
 /// </summary>
 public class ICSelectChallenge : ICChallengeManager
@@ -23,14 +23,35 @@ public class ICSelectChallenge : ICChallengeManager
 	{
 	}
 
+	/// <summary>
+	/// The snapped card is the selected challenge, so the game started from this screen is the one
+	/// the player sees.
+	/// </summary>
+	protected override void UpdateNavButtons(IUIListObject item)
+	{
+		base.UpdateNavButtons(item);
+		PickSnappedChallenge();
+	}
+
+	protected override void UpdateNavButtons()
+	{
+		base.UpdateNavButtons();
+		PickSnappedChallenge();
+	}
+
 	public override void GoForward()
+	{
+		PickSnappedChallenge();
+		ChallengeCache.MiniCache = new ChallengeCache.ChallengeMiniCache(this.CurrentSnappedChallenge, WebServiceParameters.CurrentlySelectedChallengeID);
+		base.GoForward();
+	}
+
+	private void PickSnappedChallenge()
 	{
 		ChallengeData data = this.mChallenges[this.CurrentSnappedChallenge].Data;
 		ChallengeRound round = data.mRounds[data.mCurrentActiveRoundIndex];
 		CurrentChallengeName = data.mName;
 		CurrentLeague = (League)Enum.Parse(typeof(League), round.mType, true);
 		WebServiceParameters.CurrentlySelectedChallengeID = data.mChallengeID;
-		ChallengeCache.MiniCache = new ChallengeCache.ChallengeMiniCache(this.CurrentSnappedChallenge, data.mChallengeID);
-		base.GoForward();
 	}
 }

@@ -14,9 +14,16 @@ public class RoundButton : ButtonAction
 	public int Index { get; set; }
 	public RoundButtonState State { get; private set; }
 
+	/// <summary>
+	/// OFF hides a tab the challenge has no round for; the other states only change its look.
+	/// </summary>
 	public void SetState(RoundButtonState state)
 	{
 		State = state;
+		if (state == RoundButtonState.OFF)
+		{
+			SetActive(false);
+		}
 		mNormalObject.SetActive(state == RoundButtonState.NORMAL);
 		mActiveObject.SetActive(state == RoundButtonState.ACTIVE);
 	}

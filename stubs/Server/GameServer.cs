@@ -53,6 +53,15 @@ namespace Server
 			mEndpoints["getitems"] = r => WithAccount(r, a => Answer(("Items", Items())));
 			mEndpoints["listmarketitems"] = r => Answer(("MarketItems", mSeed["MarketItems"].DeepClone()));
 			mEndpoints["addcreditsandroid"] = r => WithAccount(r, a => AddCredits(a, r["Credits"].GetValue<int>()));
+			mEndpoints["listchallengeids"] = r => Answer(("ChallengeIds", new JsonArray(Challenges().Where(c => (bool)c["Listed"]).Select(c => (JsonNode)c["ChallengeId"].GetValue<string>()).ToArray())));
+			mEndpoints["getchallengedetails"] = r => Answer(("ChallengeDetails", new JsonArray(r["ChallengeIds"].AsArray().Select(id => Challenges().FirstOrDefault(c => c["ChallengeId"].GetValue<string>() == id.GetValue<string>()))
+				.Where(c => c != null).Select(c => (JsonNode)Details(c, Caller(r))).ToArray())));
+			mEndpoints["listchallenges"] = r => Answer(("Challenges", new JsonArray(Challenges().Where(c => (bool)c["Listed"]).Select(c => (JsonNode)Details(c, Caller(r))).ToArray())));
+			mEndpoints["startgame"] = r => WithAccount(r, a => StartGame(a, r["ChallengeId"]?.GetValue<string>()));
+			mEndpoints["buyitems"] = r => WithAccount(r, a => BuyItems(a, r));
+			mEndpoints["submitscore"] = r => WithAccount(r, a => SubmitScore(a, r));
+			mEndpoints["listwonchallenges"] = r => WithAccount(r, a => Answer(("WonChallenges", new JsonArray(Challenges().Where(c => c["Winners"]?[a.Email] != null)
+				.Select(c => (JsonNode)new JsonObject { ["ChallengeId"] = c["ChallengeId"].GetValue<string>() }).ToArray())), ("WinnerId", "W-" + a.Email.GetHashCode().ToString("X8"))));
 			foreach (JsonNode seeded in mSeed["Accounts"].AsArray()) { AddAccount(seeded.Deserialize<Account>()); }
 			mListener.Start();
 			mThread = new Thread(Serve) { IsBackground = true };
@@ -214,6 +223,122 @@ namespace Server
 			return Answer(("Credits", account.Credits), ("SupporterTitleScore", account.TitleScore), ("RecentTransactions", Transactions(account)));
 		}
 
+		// ---- challenges ------------------------------------------------------------------
+
+		class Session { public Account Account; public JsonObject Challenge; public int Round; }
+		readonly Dictionary<string, Session> mSessions = new Dictionary<string, Session>();
+		/// <summary>Scores submitted here, by challenge, round and e-mail.</summary>
+		readonly Dictionary<(string, int, string), double> mScores = new Dictionary<(string, int, string), double>();
+
+		IEnumerable<JsonObject> Challenges() { return mSeed["Challenges"].AsArray().Select(c => c.AsObject()); }
+
+		Account Caller(JsonObject request)
+		{
+			string token = request["TokenId"]?.GetValue<string>();
+			return token != null && mTokens.TryGetValue(token, out Account account) ? account : null;
+		}
+
+		static string Date(double days) { return DateTime.UtcNow.Date.AddDays(days).ToString("s"); }
+
+		static int ActiveRound(JsonObject challenge)
+		{
+			JsonArray rounds = challenge["Rounds"].AsArray();
+			for (int i = 0; i < rounds.Count; i++) { if ((double)rounds[i]["Start"] < 0 && (double)rounds[i]["End"] > 0) { return i; } }
+			return -1;
+		}
+
+		/// <summary>
+		/// A challenge as the client reads it, with dates around today and, for rounds that have
+		/// started, the division: seeded and submitted scores, the lowest qualifying one and the caller's own.
+		/// </summary>
+		JsonObject Details(JsonObject challenge, Account caller)
+		{
+			string id = challenge["ChallengeId"].GetValue<string>();
+			JsonArray seeded = challenge["Rounds"].AsArray();
+			var rounds = new JsonArray();
+			for (int i = 0; i < seeded.Count; i++)
+			{
+				JsonObject r = seeded[i].AsObject();
+				var round = new JsonObject
+				{
+					["Name"] = r["Name"].DeepClone(), ["Type"] = r["Type"].DeepClone(), ["QualifyingPlayers"] = r["QualifyingPlayers"].DeepClone(),
+					["StartDate"] = Date((double)r["Start"]), ["EndDate"] = Date((double)r["End"]),
+				};
+				if ((double)r["Start"] < 0) { round["Division"] = Division(id, i, r, caller); }
+				rounds.Add(round);
+			}
+			var details = new JsonObject
+			{
+				["ChallengeId"] = id, ["Name"] = challenge["Name"].DeepClone(), ["Prizes"] = challenge["Prizes"].DeepClone(), ["Rules"] = challenge["Rules"].DeepClone(),
+				["DetailedPrizes"] = JsonNode.Parse(challenge["DetailedPrizes"].ToJsonString().Replace("{url}", Url)),
+				["StartDate"] = Date((double)seeded[0]["Start"]), ["EndDate"] = Date((double)seeded[seeded.Count - 1]["End"]),
+				["Rounds"] = rounds, ["PrerequisitesMet"] = challenge["PrerequisitesMet"].DeepClone(),
+				["WinnerScores"] = new JsonArray((challenge["Winners"]?.AsObject() ?? new JsonObject())
+					.Select(w => (JsonNode)new JsonObject { ["DisplayName"] = mAccounts.TryGetValue(w.Key, out Account a) ? a.DisplayName : w.Key, ["Score"] = w.Value.DeepClone() }).ToArray()),
+			};
+			foreach (string key in new[] { "Prerequisites", "UnmetPrerequisites" }) { if (challenge[key] != null) { details[key] = challenge[key].DeepClone(); } }
+			return details;
+		}
+
+		JsonObject Division(string id, int round, JsonObject seeded, Account caller)
+		{
+			var scores = seeded["Scores"].AsArray().Select(s => (Name: s["DisplayName"].GetValue<string>(), Score: (double)s["Score"])).ToList();
+			foreach (var own in seeded["OwnScores"]?.AsObject() ?? new JsonObject())
+			{
+				if (mAccounts.TryGetValue(own.Key, out Account a) && !mScores.ContainsKey((id, round, a.Email))) { scores.Add((a.DisplayName, (double)own.Value)); }
+			}
+			foreach (var submitted in mScores.Where(s => s.Key.Item1 == id && s.Key.Item2 == round)) { scores.Add((mAccounts[submitted.Key.Item3].DisplayName, submitted.Value)); }
+			scores = scores.OrderByDescending(s => s.Score).ToList();
+			double ownScore = caller == null ? 0 : scores.Where(s => s.Name == caller.DisplayName).Select(s => s.Score).DefaultIfEmpty(0).Max();
+			var division = new JsonObject { ["Status"] = (double)seeded["End"] < 0 ? "Closed" : "Open", ["DivisionNumber"] = 1, ["Score"] = ownScore };
+			if (scores.Count > 0)
+			{
+				var lowest = scores[Math.Min(scores.Count, (int)seeded["QualifyingPlayers"]) - 1];
+				division["HighestScore"] = scores[0].Score;
+				division["HighestPlayerName"] = scores[0].Name;
+				division["LowestQualifying"] = new JsonObject { ["DisplayName"] = lowest.Name, ["Score"] = lowest.Score };
+			}
+			return division;
+		}
+
+		JsonObject StartGame(Account account, string challengeId)
+		{
+			JsonObject challenge = Challenges().FirstOrDefault(c => c["ChallengeId"].GetValue<string>() == challengeId);
+			if (challenge == null || ActiveRound(challenge) < 0) { return Result("ChallengeNotActive"); }
+			if (!(bool)challenge["PrerequisitesMet"]) { return Result("PrerequisitesNotMet"); }
+			string session = Guid.NewGuid().ToString("N");
+			mSessions[session] = new Session { Account = account, Challenge = challenge, Round = ActiveRound(challenge) };
+			return Answer(("SessionId", session), ("Form", mSeed["Form"].DeepClone()));
+		}
+
+		/// <summary>Boosts and retries bought for a session: the credits must cover the items' prices.</summary>
+		JsonObject BuyItems(Account account, JsonObject request)
+		{
+			if (!mSessions.TryGetValue(request["GameSessionId"]?.GetValue<string>() ?? "", out Session session) || session.Account != account) { return Result("InvalidSessionId"); }
+			int price = 0;
+			foreach (JsonNode id in request["Items"].AsArray())
+			{
+				JsonObject item = SeedItems().FirstOrDefault(i => i["Id"].GetValue<string>() == id.GetValue<string>());
+				if (item == null) { return Result("InvalidItemId"); }
+				price += (int)item["CurrentPrice"];
+			}
+			if (price != (int)request["ExpectedPriceToPay"]) { return Result("PriceMismatch"); }
+			if (account.Credits < price) { return Result("NotEnoughCredits"); }
+			account.Credits -= price;
+			Transaction(account, "Items for a game", -price);
+			return Answer(("CreditsLeft", account.Credits), ("RecentTransactions", Transactions(account)));
+		}
+
+		JsonObject SubmitScore(Account account, JsonObject request)
+		{
+			if (!mSessions.TryGetValue(request["SessionId"]?.GetValue<string>() ?? "", out Session session) || session.Account != account) { return Result("InvalidSessionId"); }
+			var key = (session.Challenge["ChallengeId"].GetValue<string>(), session.Round, account.Email);
+			double score = (double)request["Score"];
+			mScores[key] = mScores.TryGetValue(key, out double best) ? Math.Max(best, score) : score;
+			mSessions.Remove(request["SessionId"].GetValue<string>());
+			return Result("Success");
+		}
+
 		// ---- shop --------------------------------------------------------------------------
 
 		IEnumerable<JsonObject> SeedItems() { return mSeed["Items"].AsArray().Select(i => i.AsObject()); }
@@ -276,6 +401,10 @@ namespace Server
 		byte[] Served(string path)
 		{
 			string[] parts = path.Split('/');
+ 			if (parts.Length == 2 && parts[0] == "prizes" && File.Exists(Path.Combine(AppContext.BaseDirectory, "prizes", parts[1])))
+			{
+				return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "prizes", parts[1]));
+			}
 			if (parts.Length == 2 && parts[0] == "bundles" && mSeed["Bundles"][parts[1]] is JsonArray assets)
 			{
 				return Encoding.UTF8.GetBytes(string.Join("\n", assets.Select(a => a.GetValue<string>())));
