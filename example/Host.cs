@@ -136,6 +136,8 @@ namespace Example
 					if (t.GetComponent<Popup>() != null) { mOut.WriteLine("popup  " + path); }
 					string text = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<SpriteText>()?.Text ?? t.GetComponent<TextMesh>()?.text;
 					if (!string.IsNullOrEmpty(text)) { mOut.WriteLine("text   " + path + ": " + text.Replace("\n", "\\n")); }
+					Texture image = t.GetComponent<Renderer>() is Renderer r && r.enabled ? r.sharedMaterial?.mainTexture : null;
+					if (image != null) { mOut.WriteLine("image  " + path + ": " + image.name); }
 					float? bar = t.GetComponent<UIProgressBar>()?.Value ?? t.GetComponent<UISlider>()?.Value;
 					if (bar.HasValue) { mOut.WriteLine("bar    " + path + ": " + bar.Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)); }
 					AutoSpriteControlBase control = t.GetComponent<AutoSpriteControlBase>();

@@ -31,6 +31,7 @@ public class ChallengeDataTest : MonoBehaviour
 			{
 				ChallengeList.Parse(mResult.Data["Challenges"]);
 			}
+			Debug.Log(resultString);
 			// Swapping in a fresh placeholder makes the result handled only once per request.
 			mResult = new WebResult(true);
 		}

@@ -25,6 +25,9 @@ namespace Server
 		/// <summary>The version the server expects from initgame; another answers IncorrectVersionId.</summary>
 		public long ExpectedVersion { get; set; }
 		public string Url { get; private set; }
+		readonly HashSet<string> mFailOnce = new HashSet<string>();
+		/// <summary>The next call to the endpoint fails as a server error does.</summary>
+		public void FailOnce(string endpoint) { lock (mEndpoints) { mFailOnce.Add(endpoint); } }
 		/// <summary>Told of each endpoint asked and its result.</summary>
 		public event Action<string, string> Answered;
 
@@ -92,7 +95,7 @@ namespace Server
 				JsonObject answer;
 				lock (mEndpoints)
 				{
-					answer = mEndpoints.TryGetValue(name, out var handler) ? handler(request) : Result("UnknownRequest");
+					answer = mFailOnce.Remove(name) ? Result("ServerError") : mEndpoints.TryGetValue(name, out var handler) ? handler(request) : Result("UnknownRequest");
 				}
 				Answered?.Invoke(name, answer["Result"]?.ToString());
 				body = Encoding.UTF8.GetBytes(answer.ToJsonString());
