@@ -39,6 +39,10 @@ namespace Example
 			Add<SphereCollider>(ballObject, c => c.radius = 0.5f);
 			Add<Rigidbody>(ballObject, r => r.isKinematic = true);
 			BallMovement ball = Add<BallMovement>(ballObject, b => b.mWeirdSideVelocity = AnimationCurve.Linear(0f, 1f, 1f, 1f));
+			Add<BallTrailAura>(Go("TrailAura", ballObject.transform), a => a.mBall = ball);
+			Add<HardFollow>(Go("BallShadow"), f => { f.mTarget = ballObject.transform; f.mYLocked = true; });
+			Add<UVTextureScroll>(Quad("Pitch", null).gameObject, u => u.mVelocity = new Vector2(0f, 0.2f));
+			Add<RandomUVTextureOffset>(Quad("Crowd", null).gameObject, u => u.mVelocity = 0.05f);
 			GameObject aura = Go("Aura", ballObject.transform);
 			Add<ParticleSystem>(aura);
 			Add<BallAura>(aura, a => a.mLight = Add<Light>(Go("AuraLight", aura.transform)));
@@ -400,11 +404,12 @@ namespace Example
 			foreach (string name in new[] { "ScoreAnim", "FailAnim" })
 			{
 				// The clip counts each line up from 0 to its score, one after another.
-				AnimationClip clip = Clip(name, 2f);
+				AnimationClip clip = Clip(name, 2f, new AnimationEvent { time = 0f, functionName = "PlaySFX", intParameter = name == "ScoreAnim" ? 0 : 1 });
 				string[] fields = { "powerScoreAnim", "precisionScoreAnim", "goalScoreAnim", "totalScoreAnim" };
 				for (int i = 0; i < fields.Length; i++) { clip.SetCurve("", typeof(ScoreSummaryManager), fields[i], AnimationCurve.Linear(i * 0.5f, 0f, i * 0.5f + 0.5f, 1f)); }
 				anim.AddClip(clip, name);
 			}
+			Add<SFXArray>(summary, a => a.mSFXs = new[] { Example.Sound.Effect(summary, Example.Sound.CrowdCheer), Example.Sound.Effect(summary, Example.Sound.CrowdMiss) });
 			Add<ScoreSummaryManager>(summary, s =>
 			{
 				s.mScoreAnim = anim;

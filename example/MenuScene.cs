@@ -107,6 +107,7 @@ namespace Example
 		{
 			GameObject screen = Go("_01Splash", parent);
 			Tag("Title", screen.transform, "SPLASH_LOADING");
+			Add<StartMusic>(screen, m => { m.MusicTrack = new[] { "Music/MenuTheme" }; m.Volume = 0.8f; m.FadeSpeed = 1f; m.FadeOutSpeed = 1f; m.PlayOnAwake = true; });
 			Add<SplashManager>(screen, s =>
 			{
 				s.mMainMenuID = "_02MainMenu";
@@ -191,6 +192,11 @@ namespace Example
 			Transform t = screen.transform;
 			Tag("Title", t, "SETTINGS_TITLE");
 			Add<TeamText>(Text("Team", t).gameObject, x => { x.AddTextBefore = "Team: "; x.AddTextAfter = ""; });
+			SpriteText rate = Sprite("RateText", t);
+			rate.maxWidth = 12f;
+			Add<FitSpriteTextFontSize>(rate.gameObject);
+			Add<PlatformSpecificTextTag>(rate.gameObject, x => { x.mTag = "SETTINGS_RATE_US"; x.mTagIos = "SETTINGS_RATE_US_IOS"; });
+			Add<RotateArena>(Go("ArenaModel", t), r => r.mRotationSpeed = 10f);
 			Add<BackToMenu>(screen, b => b.mMenuScreenID = "_02MainMenu");
 			SwitchScreen("BackButton", t, "BUTTON_BACK", "_02MainMenu");
 			Button<ButtonToggleSound>("SoundButton", t, "BUTTON_SOUND", b =>

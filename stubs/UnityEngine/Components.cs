@@ -398,14 +398,10 @@ namespace UnityEngine
 
 		void Fire(AnimationEvent e)
 		{
-			object arg = e.objectReferenceParameter != null ? e.objectReferenceParameter
-				: !string.IsNullOrEmpty(e.stringParameter) ? e.stringParameter
-				: e.intParameter != 0 ? (object)e.intParameter
-				: e.floatParameter != 0f ? (object)e.floatParameter : e;
 			bool received = false;
 			foreach (Component c in gameObject.GetComponents<MonoBehaviour>())
 			{
-				if (Engine.Call(c, e.functionName, arg)) { received = true; }
+				if (Engine.Call(c, e.functionName, e)) { received = true; }
 			}
 			if (!received) { Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver!"); }
 		}

@@ -283,6 +283,12 @@ namespace UnityEngine
 		static object Invoke(MonoBehaviour m, MethodInfo method, object value)
 		{
 			ParameterInfo[] ps = method.GetParameters();
+			if (value is AnimationEvent ev && ps.Length == 1 && ps[0].ParameterType != typeof(AnimationEvent))
+			{
+				// An animation event hands the parameter of the receiver's type.
+				Type p = ps[0].ParameterType;
+				value = p == typeof(int) ? ev.intParameter : p == typeof(float) ? ev.floatParameter : p == typeof(string) ? (object)ev.stringParameter : ev.objectReferenceParameter;
+			}
 			object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
 			try { return method.Invoke(method.IsStatic ? null : m, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
