@@ -59,9 +59,9 @@ namespace Tests
 				var output = new StringWriter();
 				var submissions = new System.Collections.Generic.List<string>();
 				server.Answered += (name, result) => { if (name == "submitscore") { submissions.Add(result); } };
-				var host = new Example.Host(new Example.Settings { ServerUrl = server.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) }, output);
-				foreach (string command in (SignedIn + "tap Menu/_02MainMenu/ChallengesButton; wait 1; tap Menu/_05SelectChallenge/PlayButton; wait 1; "
-					+ "tap Menu/_06LockerRoom/PlayButton; wait 3; tap HowToPlay/DoneButton; wait 3").Split("; ")) { host.Run(command); }
+				var host = Game.Host(server, output);
+				host.Play(SignedIn + "tap Menu/_02MainMenu/ChallengesButton; wait 1; tap Menu/_05SelectChallenge/PlayButton; wait 1; "
+					+ "tap Menu/_06LockerRoom/PlayButton; wait 3; tap HowToPlay/DoneButton; wait 3");
 				ScoreHandler.BeginShot(0.9f);
 				ScoreHandler.RegisterCurrentTarget(UnityEngine.Object.FindObjectOfType<StageTarget>());
 				ScoreHandler.RegisterSpin(1.0, false);
@@ -69,7 +69,7 @@ namespace Tests
 				ScoreHandler.EndShot(true, 3);
 				server.FailOnce("submitscore");
 				GameplayHooks.SessionDone(false);
-				foreach (string command in "wait 1; show; tap ChoicePopups/SmallChoicePopup/ButtonB; wait 1; show".Split("; ")) { host.Run(command); }
+				host.Play("wait 1; show; tap ChoicePopups/SmallChoicePopup/ButtonB; wait 1; show");
 				string[] shows = Game.Shows(output.ToString());
 				Assert.Contains("SmallChoicePopup/Text: Your score could not be sent. Try again?", shows[0]);
 				Assert.DoesNotContain("SmallChoicePopup", shows[1]);

@@ -58,7 +58,7 @@ namespace Tests
 		[Fact]
 		public void MuteIsKeptAcrossRuns()
 		{
-			var data = ("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")));
+			var data = ("GAME_DATA_DIR", Game.TempDir());
 			Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; tap Menu/_04Settings/SoundButton; wait 1", data);
 			string output = Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; wait 1; call SoundManager.get_Mute", data);
 			Assert.Contains("= True", output);

@@ -28,7 +28,7 @@ namespace Tests
 		[Fact]
 		public void AHeldSpaceDoesNotLaunchAndHideForeverIsKept()
 		{
-			var data = ("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")));
+			var data = ("GAME_DATA_DIR", Game.TempDir());
 			string[] shows = Game.Shows(Game.Run(Start + "tap HowToPlay/HideForeverButton; hold Space; wait 2; show; release Space; wait 0.3; key Space; wait 0.5; show", data));
 			Assert.Contains(" z 0.0 speed 0.00", shows[0]);
 			Assert.DoesNotContain(" z 0.0 speed", shows[1]);

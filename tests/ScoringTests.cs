@@ -16,9 +16,7 @@ namespace Tests
 
 		public MatchFixture()
 		{
-			var settings = new Example.Settings { ServerUrl = mServer.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) };
-			var host = new Example.Host(settings, TextWriter.Null);
-			foreach (string command in "wait 2; tap Menu/_02MainMenu/PracticeButton; wait 1; tap HowToPlay/DoneButton; wait 0.5".Split("; ")) { host.Run(command); }
+			Game.Host(mServer, TextWriter.Null).Play("wait 2; tap Menu/_02MainMenu/PracticeButton; wait 1; tap HowToPlay/DoneButton; wait 0.5");
 		}
 
 		public void Dispose() { mServer.Dispose(); }

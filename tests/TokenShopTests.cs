@@ -31,10 +31,10 @@ namespace Tests
 			using (var server = new Server.GameServer())
 			{
 				var output = new StringWriter();
-				var host = new Example.Host(new Example.Settings { ServerUrl = server.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) }, output);
-				foreach (string command in (Shop + "tap " + Rows + "SelectButton#3").Split("; ")) { host.Run(command); }
+				var host = Game.Host(server, output);
+				host.Play(Shop + "tap " + Rows + "SelectButton#3");
 				GoogleIAB.PayNextPurchaseForTest();
-				foreach (string command in "tap GetTokens/GetTokensPopup/ConfirmButton; wait 1; tap GetTokens/GetTokensPopup/HistoryButton; wait 1; show".Split("; ")) { host.Run(command); }
+				host.Play("tap GetTokens/GetTokensPopup/ConfirmButton; wait 1; tap GetTokens/GetTokensPopup/HistoryButton; wait 1; show");
 				Assert.Equal(670, Wallet.Credits);
 				Assert.Contains("Token purchase", output.ToString());
 			}

@@ -15,7 +15,7 @@ namespace Tests
 		[Fact]
 		public void EncryptionAndKerningToolsWriteTheirFilesAndTheChallengeCheckLogs()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N"));
+			string data = Game.TempDir();
 			string font = Path.Combine(data, "Data/_Master/_Font/_Shruti Bold/font_shruti_bold.txt");
 			Directory.CreateDirectory(Path.GetDirectoryName(font));
 			File.WriteAllText(font, "info face=\"Shruti\"\nchar id=65 x=3 y=0\nchar id=237 x=10 y=0\nchar id=66 x=20 y=0\n");
@@ -32,7 +32,7 @@ namespace Tests
 		{
 			using (var server = new Server.GameServer())
 			{
-				var host = new Example.Host(new Example.Settings { ServerUrl = server.Url, DataDir = Path.Combine(Path.GetTempPath(), "striker-test-" + Guid.NewGuid().ToString("N")) }, TextWriter.Null);
+				var host = Game.Host(server, TextWriter.Null);
 				host.Run("call LoadingController.Load 2");
 				int main = Thread.CurrentThread.ManagedThreadId, ranOn = -1;
 				var done = new ManualResetEventSlim();
