@@ -31,7 +31,6 @@ namespace Example
 			MenuScene.ChoicePopups(Go("ChoicePopups").transform);
 			MenuScene.TextScrollPopups(Go("TextScrollPopups").transform);
 			MenuScene.Spinner();
-			MenuScene.TokenShop(Go("GetTokens"));
 
 			GameObject ballObject = Go("Ball");
 			ballObject.tag = "Player";

@@ -44,7 +44,8 @@ namespace Example
 				Add<BackDismissPopup>(t.mToast.gameObject);
 			});
 			LanguagePopup(Go("Language").transform);
-			TokenShop(Go("GetTokens"));
+			// Under the kept PopupManager, so the shop and its products last into the match.
+			TokenShop(Go("GetTokens", popups.transform));
 			Add<SyncedWebLanguageRequester>(Go("SyncedWebLanguageRequester"), r => r.langUrl = settings.ServerUrl + "translations");
 
 			Spinner();

@@ -11,12 +11,12 @@ namespace Tests
 	{
 		const string Shop = "wait 2; call AccountHandler.SignIn fan@example.com secret; wait 2; tap TextScrollPopups/SmallScrollPopup/Close; wait 4; "
 			+ "tap Menu/_02MainMenu/GetTokensButton; wait 1; ";
-		const string Rows = "GetTokens/GetTokensPopup/Selection/Scroll/PackRow(Clone)/";
+		const string Rows = "PopupManager/GetTokens/GetTokensPopup/Selection/Scroll/PackRow(Clone)/";
 
 		[Fact]
 		public void PacksAreListedByAmountAndTheBillingStandInRefusesThePurchase()
 		{
-			string[] shows = Game.Shows(Game.Run(Shop + "show; tap " + Rows + "SelectButton#3; wait 0.5; tap GetTokens/GetTokensPopup/ConfirmButton; wait 0.5; show"));
+			string[] shows = Game.Shows(Game.Run(Shop + "show; tap " + Rows + "SelectButton#3; wait 0.5; tap PopupManager/GetTokens/GetTokensPopup/ConfirmButton; wait 0.5; show"));
 			string[] amounts = shows[0].Split('\n').Where(l => l.Contains("/Amount")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
 			Assert.Equal(new[] { "100", "300", "550", "1200" }, amounts);
 			Assert.Contains(Rows + "SpecialOffer: [Special offer]", shows[0]);
@@ -34,7 +34,7 @@ namespace Tests
 				var host = Game.Host(server, output);
 				host.Play(Shop + "tap " + Rows + "SelectButton#3");
 				GoogleIAB.PayNextPurchaseForTest();
-				host.Play("tap GetTokens/GetTokensPopup/ConfirmButton; wait 1; tap GetTokens/GetTokensPopup/HistoryButton; wait 1; show");
+				host.Play("tap PopupManager/GetTokens/GetTokensPopup/ConfirmButton; wait 1; tap PopupManager/GetTokens/GetTokensPopup/HistoryButton; wait 1; show");
 				Assert.Equal(670, Wallet.Credits);
 				Assert.Contains("Token purchase", output.ToString());
 			}
