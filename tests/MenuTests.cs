@@ -56,12 +56,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MuteIsKeptAcrossRuns()
+		public void MuteAndQualityAreKeptAcrossRuns()
 		{
 			var data = ("GAME_DATA_DIR", Game.TempDir());
-			Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; tap Menu/_04Settings/SoundButton; wait 1", data);
-			string output = Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; wait 1; call SoundManager.get_Mute", data);
+			Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; tap Menu/_04Settings/SoundButton; call GameplayQuality.set_EffectQuality Low; wait 1", data);
+			string output = Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; wait 1; call SoundManager.get_Mute; call GameplayQuality.get_EffectQuality", data);
 			Assert.Contains("= True", output);
+			Assert.Contains("= Low", output);
 			Assert.DoesNotContain("sound  ButtonClick", output);
 		}
 	}
