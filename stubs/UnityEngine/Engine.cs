@@ -98,7 +98,6 @@ namespace UnityEngine
 			foreach (Animation a in Live<Animation>()) { a.Advance(Time.deltaTime); }
 			foreach (AudioSource a in Live<AudioSource>()) { a.Advance(Time.deltaTime); }
 			Broadcast("LateUpdate");
-			GUI.BeginFrame();
 			Broadcast("OnGUI");
 			RunRoutines(true);
 			FlushDestroyQueue();

@@ -164,8 +164,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	/// <summary>Immediate-mode GUI answered by the host: it queues the text of the next text field and the label of the next button to press.</summary>
@@ -173,14 +171,11 @@ namespace UnityEngine
 	{
 		static readonly Queue<string> sTexts = new Queue<string>();
 		static readonly Queue<string> sPresses = new Queue<string>();
-		public static readonly List<string> Labels = new List<string>();
 		public static void TypeText(string text) { sTexts.Enqueue(text); }
 		public static void Press(string label) { sPresses.Enqueue(label); }
-		internal static void BeginFrame() { Labels.Clear(); }
 
 		public static bool Button(Rect r, string label)
 		{
-			Labels.Add(label);
 			if (sPresses.Count > 0 && sPresses.Peek() == label) { sPresses.Dequeue(); return true; }
 			return false;
 		}
@@ -188,7 +183,6 @@ namespace UnityEngine
 		{
 			return sTexts.Count > 0 ? sTexts.Dequeue() : text;
 		}
-		public static void Label(Rect r, string text) { Labels.Add(text); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
