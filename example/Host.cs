@@ -151,6 +151,10 @@ namespace Example
 				mOut.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "ball   x {0:0.0} z {1:0.0} speed {2:0.00}{3}, supporters {4}, session score {5:0}",
 					ball.Position.x, ball.Position.z, BallMovement.Velocity, next != null ? string.Format(System.Globalization.CultureInfo.InvariantCulture, ", next target x {0:0.0} z {1:0.0}", next.transform.position.x, next.Z) : "",
 					SupporterTicker.Score, ScoreHandler.Score));
+				foreach (StageObstacle defender in UnityEngine.Object.FindObjectsOfType<StageObstacle>().Where(x => x.transform.position.z > ball.Position.z).OrderBy(x => x.transform.position.z).Take(3))
+				{
+					mOut.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "defender x {0:0.0} z {1:0.0}", defender.transform.position.x, defender.transform.position.z));
+				}
 			}
 			ICPlayer player = AccountHandler.IsLoggedIn ? ICPlayerManager.GetCurrentUsedPlayer() : null;
 			PlayerAssets assets = player != null ? AssetBundleManager.GetPlayerAsset(player.LogicalIndex) : null;

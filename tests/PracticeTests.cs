@@ -19,6 +19,7 @@ namespace Tests
 			Assert.Contains("HowToPlay/Title: How to play", shows[0]);
 			Assert.Contains("ball   x", shows[1]);
 			Assert.DoesNotContain(" z 0.0 speed", shows[1]);
+			Assert.Contains("defender x ", shows[1]);
 			for (int i = 0; i < 5; i++) { Assert.Contains("_09ScoreSummary/Total/Score: ", shows[2 + 2 * i]); }
 			Assert.Contains("_09ScoreSummary/MainMenuButton", shows[10]);
 			Assert.Contains("no control at Menu/_09ScoreSummary/NextShotButton", output);
