@@ -12,8 +12,8 @@ public static class AccountFacebook
     private static event Action<string> OnGetAccessToken;
 
     /// <summary>
-    /// Every callback collects into one event and is cleared after the single token is delivered.
-    /// Failed logins never clear it, so the callback fires on a later success.
+    /// Every callback collects into one event and is cleared after the single token is delivered,
+    /// or when the login fails.
     /// </summary>
     public static void AcquireToken(Action<string> onGetAccessToken)
     {
@@ -105,6 +105,7 @@ public static class AccountFacebook
     {
         FacebookManager.sessionOpenedEvent -= OnLogin;
         FacebookManager.loginFailedEvent -= OnLoginFail;
+        OnGetAccessToken = null;
         AccountHandler.HandleError("FBLoginFailed");
         return;
     }
@@ -132,6 +133,7 @@ public static class AccountFacebook
     private static void ReAuthFailed(P31Error error)
     {
         ReAuthUnregister();
+        OnGetAccessToken = null;
         AccountHandler.HandleError("FBNoAuthorization");
     }
 

@@ -174,8 +174,8 @@ public static class AccountHandler
 
 	private static void OnSignIn(WebResult result)
 	{
-		// HandleCommon runs before the success check because it always balances the spinner raised
-		// in CanSendRequest.
+		// HandleCommon runs before the success check; it balances the spinner raised in
+		// CanSendRequest on success, and HandleError does on failure.
 		HandleCommon(result, true);
 
 		if(!result.Success)
@@ -342,6 +342,7 @@ public static class AccountHandler
 		// accounts.
 		if(result.Error == "EmailExists")
 		{
+			SpinningFootballManager.DecreaseSpinningFootball();
 			if(result.Data.ContainsKey("Email"))
 			{
 				mMergeEmail = result.Data["Email"].ToString();
@@ -371,11 +372,13 @@ public static class AccountHandler
 	}
 
 	/// <summary>
-	/// Every argument must be non-empty and the network reachable; on success the spinner count
-	/// goes up, and each later result must lower it once.
+	/// Every argument must be non-empty and the network reachable. The spinner count goes up
+	/// first, and HandleError or the final successful result lowers it once.
 	/// </summary>
 	private static bool CanSendRequest(params string[] data)
 	{
+		SpinningFootballManager.IncreaseSpinningFootball();
+
 		for (int i = 0; i < data.Length; i++)
 		{
 			if(string.IsNullOrEmpty(data[i]))
@@ -391,20 +394,18 @@ public static class AccountHandler
 			return false;
 		}
 
-		SpinningFootballManager.IncreaseSpinningFootball();
-
 		return true;
 	}
 
 	private static void HandleCommon(WebResult result, bool doInitialization)
 	{
-		// Runs for failures too, so every request lowers the spinner exactly once.
-		SpinningFootballManager.DecreaseSpinningFootball();
-
+		// Failures lower the spinner in HandleError, or go on to another request of the same action.
 		if (!result.Success)
 		{
 			return;
 		}
+
+		SpinningFootballManager.DecreaseSpinningFootball();
 
 		if(result.Data.ContainsKey("TokenId"))
 		{
@@ -470,8 +471,7 @@ public static class AccountHandler
 
     public static void HandleError(string error)
     {
-		// Lowers the spinner even for errors raised before a request was sent, so counts depend on
-		// callers pairing with CanSendRequest.
+		// Lowers the spinner raised in CanSendRequest, once for each failed action.
 		SpinningFootballManager.DecreaseSpinningFootball();
 
 		switch (error)

@@ -200,7 +200,10 @@ public class AssetBundleManager : MonoBehaviour
 		// Save the info we used for future offline play
 		for (int i = 0; i < mBundleData.Length; i++)
 		{
-			PlayerPrefs.SetString(KEY_PREFIX + i, mBundleData[i].GetDataString());
+			if (!mBundleData[i].FromResources)
+			{
+				PlayerPrefs.SetString(KEY_PREFIX + i, mBundleData[i].GetDataString());
+			}
 		}
 
 		LoadingProcess();
@@ -266,7 +269,9 @@ public class AssetBundleManager : MonoBehaviour
 				}
 				else if (Application.internetReachability == NetworkReachability.NotReachable)
 				{
-					mBundleData[i] = new BundleData(key, true);
+					mBundleData[i] = new BundleData(
+						key + 
+						(Application.platform == RuntimePlatform.IPhonePlayer ? "ios" : "android"), true);
 				}
 				else
 				{
@@ -306,6 +311,12 @@ public class AssetBundleManager : MonoBehaviour
 	private static void LoadBundleFromResources(int index, BundleData data)
 	{
 		var bundle = Resources.Load<AssetBundle>(data.URL);
+		if (bundle == null)
+		{
+			Debug.LogError("AssetBundleManager failure: no bundle in Resources named " + data.URL);
+			ReduceWaiting();
+			return;
+		}
 		AddAssets(index, bundle);
 	}
 
@@ -314,6 +325,7 @@ public class AssetBundleManager : MonoBehaviour
         WWW www = WWW.LoadFromCacheOrDownload(data.URL, data.Version);
         yield return www;
         HandleAssetResult(index, www);
+        www.Dispose();
     }
     
     private void HandleAssetResult(int index, WWW www)
@@ -348,11 +360,9 @@ public class AssetBundleManager : MonoBehaviour
         mWaiting--;
         if (mWaiting <= 0)
         {
+            Status = WebserviceStatus.UP;
             if (OnInitializationDone != null)
             {
-                // Status becomes UP only when someone subscribed; with no listener it stays
-                // WAITING.
-                Status = WebserviceStatus.UP;
                 OnInitializationDone();
             }
             OnInitializationDone = null;

@@ -138,7 +138,7 @@ public class AutoIncreasePool : MonoBehaviour
 				mPool[i].mObject.SetActive(false);
 				mPool[i].mAvailable = true;
 				// While over the default size, the returned object is destroyed instead of kept.
-				// CleanUp then also destroys every object still in use.
+				// CleanUp then also destroys free objects until the pool is back to its default size.
 				if (mPool.Length > mDefaultAmount)
 				{
 					Destroy(mPool[i].mObject);
@@ -161,7 +161,7 @@ public class AutoIncreasePool : MonoBehaviour
 	{
 		for (int i = 0; i < mPool.Length; )
 		{
-			if (!mPool[i].mAvailable)
+			if (mPool[i].mAvailable && mPool.Length > mDefaultAmount)
 			{
 				Destroy(mPool[i].mObject);
 				ArrayHelper.RemoveIndexFromArray<PoolObject>(i, mPool, out mPool);

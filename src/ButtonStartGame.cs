@@ -59,6 +59,7 @@ public class ButtonStartGame : ButtonAction
 			WebServiceParameters.Form = (double)mWebRequest.Data["Form"];
 		}
 		WebServiceParameters.SessionID = (string)mWebRequest.Data["SessionId"];
+		mWebRequest = null;
 	}
 
 	private void HandleError()

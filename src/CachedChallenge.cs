@@ -26,9 +26,9 @@ public class CachedChallenge
 		if(dict != null)
 		{
 			data.mChallenge = dict["mChallenge"].ToString();
-			// Round-trip parsing keeps UTC, but ToString writes the date in the current culture's
-			// general format, which leaves out the UTC marker.
-			data.mLastUpdated = DateTime.Parse(dict["mLastUpdated"].ToString(), null, DateTimeStyles.RoundtripKind);
+			// ToString writes the date in the round-trip format, so it parses back as UTC under any
+			// culture.
+			data.mLastUpdated = DateTime.Parse(dict["mLastUpdated"].ToString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 			data.mData = Json.Deserialize(dict["mData"].ToString());
 		}
 		
@@ -39,7 +39,7 @@ public class CachedChallenge
 	{
 		var dict = new Dictionary<string, string>();
 		dict["mChallenge"] = mChallenge;
-		dict["mLastUpdated"] = mLastUpdated.ToString();
+		dict["mLastUpdated"] = mLastUpdated.ToString("o", CultureInfo.InvariantCulture);
 		dict["mData"] = Json.Serialize(mData);
 		
 		return Json.Serialize(dict);

@@ -80,9 +80,8 @@ public static class ChallengeCache
     mLastCacheTime = DateTime.UtcNow;
     for (int index = 0; index < data.Length; ++index)
     {
-      // Contains uses ChallengeData equality, while the replacement index is found by challenge
-      // ID.
-      if (mChallengeCache.Contains(data[index]))
+      // A challenge already cached, found by its ID, is replaced.
+      if (mChallengeCache.Exists((Predicate<ChallengeData>) (x => x.mChallengeID == data[index].mChallengeID)))
         mChallengeCache[mChallengeCache.FindIndex((Predicate<ChallengeData>) (x => x.mChallengeID == data[index].mChallengeID))] = data[index];
       else
         mChallengeCache.Add(data[index]);
@@ -106,7 +105,7 @@ public static class ChallengeCache
     bool flag = true;
     for (int index = 0; index < dataArray.Length; ++index)
     {
-      if (mChallengeCache.Contains(dataArray[index]))
+      if (mChallengeCache.Exists((Predicate<ChallengeData>) (x => x.mChallengeID == dataArray[index].mChallengeID)))
       {
         flag = true;
       }

@@ -77,10 +77,10 @@ public class ChallengeData
 			mRounds[r] = new ChallengeRound(roundList[r]);
 		}
 
-		// AssumeUniversal treats strings without an offset as UTC; Parse still returns local time,
-		// which compares correctly against UtcNow as both refer to the same instant.
-		mStartDate = System.DateTime.Parse((string)parsedData["StartDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal);
-		mEndDate = System.DateTime.Parse((string)parsedData["EndDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal);
+		// AssumeUniversal treats strings without an offset as UTC, and AdjustToUniversal keeps the
+		// result in UTC, so it compares correctly against UtcNow.
+		mStartDate = System.DateTime.Parse((string)parsedData["StartDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
+		mEndDate = System.DateTime.Parse((string)parsedData["EndDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
 		// Computed once at parse time; it does not update while the object is held.
 		mHasStarted = System.DateTime.UtcNow >= mStartDate;
 
@@ -188,8 +188,8 @@ public class ChallengeRound
 		Dictionary<string, object> parsedData = (Dictionary<string, object>)data;
 
 		mName = (string)parsedData["Name"];
-		mStartDate = System.DateTime.Parse((string)parsedData["StartDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal);
-		mEndDate = System.DateTime.Parse((string)parsedData["EndDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal);
+		mStartDate = System.DateTime.Parse((string)parsedData["StartDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
+		mEndDate = System.DateTime.Parse((string)parsedData["EndDate"], null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
 		// The cast needs the value boxed as long, as integer JSON numbers deserialize; a double or
 		// int here throws.
 		mQualifyingPlayers = (long)parsedData["QualifyingPlayers"];

@@ -61,7 +61,8 @@ public class CrowdCheer : MonoBehaviour
                 return; 
             }
         }
-        // With no match, no entry is tracked as current.
+        // With no match, the current entry stops and none is tracked as current.
+        this.StopCurrentCheer();
         this.mCurrentCheer = -1;
     }
 
@@ -107,10 +108,15 @@ public class CrowdCheer : MonoBehaviour
         while (this.mFadingOut && this.mFadeVolume > 0f)
         {
             this.mFadeVolume -= Time.deltaTime * FADE_OUT_SPEED;
-            this.mTravelling[this.mCurrentCheer].Play(this.mFadeVolume);
+            this.mTravelling[this.mCurrentCheer].mSFX.Play(this.mFadeVolume);
             yield return new WaitForEndOfFrame();
         }
 
+        // A fade that ran to silence stops the loop.
+        if (this.mFadingOut)
+        {
+            this.mTravelling[this.mCurrentCheer].Stop();
+        }
         this.mFadingOut = false;
     }
 

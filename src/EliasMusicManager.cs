@@ -137,7 +137,7 @@ public class EliasMusicManager : MonoBehaviour {
 		if(music != null) //Already playing
 		{
 			music.fadeOutAndStop = false;
-			music.source.volume = volume;
+			music.source.volume = MusicEnabled ? volume : 0;
 			music.source.pitch = pitch;
 
 			return;
@@ -409,7 +409,7 @@ public class EliasMusicManager : MonoBehaviour {
 					if(Local.mMusicSources[i] != null)
 					{
 						Local.mMusicSources[i].source.volume = Local.mMusicSources[i].baseVolume;
-						Local.mMusicSources[i].fadeToVolume = Local.mMusicSources[i].baseVolume;
+						Local.mMusicSources[i].fadeToVolume = 1;
 					}
 				}
 			}
@@ -434,13 +434,7 @@ public class EliasMusicManager : MonoBehaviour {
 			return null;
 		}
 
-		// While muted this reports nothing as playing, so Play calls start a new source even for a
-		// track already playing.
-		if(!MusicEnabled)
-		{
-			return null;
-		}
-		
+		// Muted tracks count as playing too, so Play calls never start a second source for them.
 		if(Local.mMusicSources != null)
 		{
 			for(int i=0; i<Local.mMusicSources.Length; i++)
@@ -478,7 +472,8 @@ public class EliasMusicManager : MonoBehaviour {
 				}
 				else
 				{
-					if(mMusicSources[i].source.volume != mMusicSources[i].fadeToVolume)
+					// While muted the volume stays at zero; unmuting restores it.
+					if(MusicEnabled && mMusicSources[i].source.volume != mMusicSources[i].fadeToVolume)
 					{
 						mMusicSources[i].source.volume = Mathf.MoveTowards(mMusicSources[i].source.volume, mMusicSources[i].fadeToVolume * mMusicSources[i].baseVolume, ((mMusicSources[i].fadeVolumeSpeed>0?mMusicSources[i].fadeVolumeSpeed * mMusicSources[i].baseVolume:mMusicSources[i].baseVolume)* Time.deltaTime));
 					}

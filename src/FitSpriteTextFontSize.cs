@@ -66,7 +66,8 @@ public class FitSpriteTextFontSize : MonoBehaviour
 		{
 			mSpriteText = GetComponent<SpriteText>();
 		}
-		if(mSpriteText == null)
+		// Nothing to fit until an enable with a valid text has captured the maximum size.
+		if(mSpriteText == null || mMaxSize == -1.33f)
 		{
 			return;
 		}

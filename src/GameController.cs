@@ -370,7 +370,7 @@ public class GameController : MonoBehaviour
 
         // The breakdown is only filled in for a shot that scored, read from the current shot
         // index.
-        if (score > 1)
+        if (score > 0)
         {
             ShotResult shot = ScoreHandler.SessionResult.mShots[mCurrentShot];
             config.spinScore = shot.mSpinnScore;

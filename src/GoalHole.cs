@@ -25,6 +25,9 @@ public class GoalHole : MonoBehaviour
 
     public void Place(Vector3 position)
     {
+        // The hole shows where the goalie broke through, in the net's own plane.
+        this.mTrans.position = new Vector3(position.x, position.y, this.Z);
+        this.mRenderer.enabled = true;
         if (this.mNetDebris != null)
         {
             mNetDebris.Play();

@@ -263,12 +263,12 @@ public abstract class ICChallengeManager : MonoBehaviour
 
   protected void ClearChallenges()
   {
-    // Clears the scroll list, then destroys the card components and drops the sorted data.
+    // Clears the scroll list, then destroys the cards and drops the sorted data.
     this.mUIScrollList.ClearList(false);
     if (this.mChallenges != null)
     {
-      foreach (UnityEngine.Object mChallenge in this.mChallenges)
-        UnityEngine.Object.Destroy(mChallenge);
+      foreach (ICChallengeTemplate mChallenge in this.mChallenges)
+        UnityEngine.Object.Destroy(mChallenge.gameObject);
     }
     this.mChallenges = (ICChallengeTemplate[]) null;
     this.mSortedChallengeData = (ChallengeData[]) null;

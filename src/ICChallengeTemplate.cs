@@ -130,9 +130,9 @@ public class ICChallengeTemplate : MonoBehaviour
     else
     {
       this.mSFXGeneral.Play();
-      // Resets every button, including unused ones, before marking the new one.
-      for (int index = 0; index < this.mRoundButtons.Length; ++index)
-        this.mRoundButtons[index].SetState(RoundButton.RoundButtonState.NORMAL);
+      // Resets the buttons of the challenge's rounds, leaving unused ones off, before marking the new one.
+      for (int index = 0; index < this.mRoundButtonsArranged.Length; ++index)
+        this.mRoundButtonsArranged[index].SetState(RoundButton.RoundButtonState.NORMAL);
       this.mCurrentRoundIndex = button.Index;
       button.SetState(RoundButton.RoundButtonState.ACTIVE);
       this.UpdateCurrentRound();
@@ -159,7 +159,7 @@ public class ICChallengeTemplate : MonoBehaviour
     }
     else if (this.Data.mRounds[this.mCurrentRoundIndex].mStartDate > utcNow)
       this.ShowLockedRound(this.mCurrentRoundIndex);
-    else if (this.Data.mRounds[this.mCurrentRoundIndex].mEndDate < utcNow && this.Data.mRounds[this.mCurrentRoundIndex].Division.mInitiaited)
+    else if (this.Data.mRounds[this.mCurrentRoundIndex].mEndDate < utcNow && this.Data.mRounds[this.mCurrentRoundIndex].Division != null && this.Data.mRounds[this.mCurrentRoundIndex].Division.mInitiaited)
       this.ShowFinishedRound(this.mCurrentRoundIndex);
   }
 

@@ -28,6 +28,6 @@ public class ICPlayer
 		{
 			return 0f;
 		}
-		return float.Parse(value);
+		return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -165,9 +165,8 @@ public class SyncedWebLanguageRequester : MonoBehaviour {
 	{
 		if (Instance == null)
 			return false;
-		// Looks up NeoLanguageManager.UsedLanguage directly as the key, while entries are stored
-		// as "<language>_<team>".
-		string usedLanguage = NeoLanguageManager.UsedLanguage;
+		// Entries are stored as "<language name>_<team>", e.g. "English_" plus the team name.
+		string usedLanguage = NeoLanguageManager.UseLanguageName + "_" + QuaroLiaControl.Team.ToString();
 		if (Languages.ContainsKey(usedLanguage) == false)
 			return false;
 		return Languages[usedLanguage].HasKey(key);
@@ -177,7 +176,7 @@ public class SyncedWebLanguageRequester : MonoBehaviour {
 	{
 		if (Instance == null)
 			return null;
-		string language = NeoLanguageManager.UsedLanguage;
+		string language = NeoLanguageManager.UseLanguageName + "_" + QuaroLiaControl.Team.ToString();
 		if (Languages.ContainsKey(language) == false)
 			return null;
 		
@@ -192,9 +191,9 @@ public class SyncedWebLanguageRequester : MonoBehaviour {
 	{
 		if (Instance == null)
 			return false;
-		// Uses the fixed key "English" for the fallback lookup, with the same key format as
+		// Uses the fixed language "English" for the fallback lookup, with the same key format as
 		// HasKey.
-		string usedLanguage = "English";
+		string usedLanguage = "English_" + QuaroLiaControl.Team.ToString();
 		if (Languages.ContainsKey(usedLanguage) == false)
 			return false;
 		return Languages[usedLanguage].HasKey(key);
@@ -204,7 +203,7 @@ public class SyncedWebLanguageRequester : MonoBehaviour {
 	{
 		if (Instance == null)
 			return null;
-		string language = "English";
+		string language = "English_" + QuaroLiaControl.Team.ToString();
 		if (Languages.ContainsKey(language) == false)
 			return null;
 		if (((WebSyncedLanguage)Languages[language]).HasKey(key) == false)

@@ -104,7 +104,7 @@ public class Launcher : MonoBehaviour
             Launcher.LaunchForce = this.mForce * this.mMaxStartVelocity;
             Launcher.MaxLaunchVelocity = this.mMaxStartVelocity;
             GameController.SetState(GameState.Playing);
-            this.mEaseInTimer = 1f + 1f / this.mEaseInTimer;
+            this.mEaseInTimer = 1f;
             // A negative speed makes the graphic ease back down, then disable itself and restore a
             // positive speed.
             this.mEaseInSpeed = -Mathf.Abs(this.mEaseInSpeed);
@@ -146,6 +146,9 @@ public class Launcher : MonoBehaviour
         this.mEaseInTimer = 0f;
         this.mGFXTrans.position = mStartPos;
         this.mLaunchText.SetActive(false);
+        // Launching removed the pulsate loop; each round gets it once again.
+        this.mLaunchText.OnEndEvent -= Pulsate;
+        this.mLaunchText.OnEndEvent += Pulsate;
     }
 
     private void Pulsate()

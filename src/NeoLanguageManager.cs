@@ -123,6 +123,7 @@ public static class NeoLanguageManager
 		}
 
 		mLanguage = language;
+		CreateKeyArray();
 		// Saved so LoadUsedLanguage restores the choice in later sessions.
 		PlayerPrefs.SetString(SELECTED_LANGUAGE_KEY, mLanguage);
 		if(OnChangeLanguage != null)
@@ -332,6 +333,10 @@ public static class NeoLanguageManager
 			// The cache wins whenever its index file exists, even if some language files in it are
 			// missing.
 			LoadFromResources();
+		}
+		if(mData.ContainsKey(mLanguage))
+		{
+			CreateKeyArray();
 		}
 	}
 	
@@ -551,6 +556,10 @@ public static class NeoLanguageManager
 		// Replaces every language at once. Languages missing from the response drop out of the
 		// rewritten index.
 		mData = newData;
+		if(mLanguage != null && mData.ContainsKey(mLanguage))
+		{
+			CreateKeyArray();
+		}
 		WriteToPersistent();
 		if(OnChangeLanguage != null)
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 public class PlaneMeshCreator {
 
 	/// <summary>
-	/// Builds a flat square on the XZ plane, roughly one unit wide and starting at -0.5, with
+	/// Builds a flat square on the XZ plane, one unit wide from -0.5 to 0.5, with
 	/// normals facing up. vertsPerSide must be at least 2, or no triangles are made.
 	/// </summary>
 	public static Mesh Create(int vertsPerSide) {
@@ -13,9 +13,8 @@ public class PlaneMeshCreator {
 		int[] triangles = new int[(vertsPerSide - 1) * (vertsPerSide - 1) * 6]; // planes are defined by triangles, 3 vertices for each triangle.
 		int vertIndex;
 		Vector3 pos = new Vector3(-0.5f, 0, -0.5f);
-		// The spacing divides by vertsPerSide rather than vertsPerSide-1. With 4 verts the step is
-		// 0.25, so the far edge sits at 0.25 and UVs reach only 0.75.
-		float vertSpace = 1/(float)vertsPerSide;
+		// With 4 verts the step is 1/3, so the far edge sits at 0.5 and UVs reach 1.
+		float vertSpace = 1/(float)(vertsPerSide - 1);
 		for (int z = 0; z < vertsPerSide; z++) {
 			for (int x = 0; x < vertsPerSide; x++) {
 				vertIndex = z*vertsPerSide + x;

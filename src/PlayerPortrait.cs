@@ -31,6 +31,7 @@ public class PlayerPortrait : MonoBehaviour
 	public Color mPortraitColorBad;
 	
 	private Material mMaterial;
+	private Coroutine mPortraitRoutine;
 
 	private void Awake() 
 	{
@@ -54,10 +55,11 @@ public class PlayerPortrait : MonoBehaviour
 		if (GameController.IsPractice)
 			return;
 		
-		// Stopping by name before restarting means a new reaction replaces a pending one instead
-		// of letting the old one reset to normal early.
-		this.StopCoroutine("PortraitRoutine");
-		this.StartCoroutine(PortraitRoutine(state, time));
+		// Stopping the running reaction before restarting means a new reaction replaces a pending
+		// one instead of letting the old one reset to normal early.
+		if (this.mPortraitRoutine != null)
+			this.StopCoroutine(this.mPortraitRoutine);
+		this.mPortraitRoutine = this.StartCoroutine(PortraitRoutine(state, time));
 	}
 	
 	public void SetNormal()
@@ -65,7 +67,8 @@ public class PlayerPortrait : MonoBehaviour
 		if (GameController.IsPractice)
 			return;
 		
-		this.StopCoroutine("PortraitRoutine");
+		if (this.mPortraitRoutine != null)
+			this.StopCoroutine(this.mPortraitRoutine);
 		this.mMaterial.SetTexture("_MainTex", this.mPlayerAsset.Tex_Normal);
 		this.ChangePortraitColor(this.mPortraitColorNormal);
         this.mAnimation.CrossFade(ANIM_PREFIX.Replace("xx", Toolbox.GetCurrentEnumState(PortraitState.normal)), 0.2f);

@@ -145,8 +145,7 @@ public class ScoreHandler : MonoBehaviour
 		mAssignDone = 0;
 		
 		double currPrecisionScore = mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Precision * (1 + PrecisionBonus * (1 - mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Precision));
-		// The spin value is scaled by PrecisionBonus here, not SpinBonus.
-		double currSpinScore = mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Spin * (1 + PrecisionBonus * (1 - mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Spin));
+		double currSpinScore = mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Spin * (1 + SpinBonus * (1 - mSessionResult.mShots[mCurrentShot].mScoreResults[mCurrentTarget].Spin));
 		double currScore = ((currPrecisionScore + currSpinScore) / 2);
 
 		// The power bar moves toward the hit quality: e.g. bar 0.5 with score 1 gives (0.5 +

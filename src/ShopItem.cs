@@ -206,7 +206,7 @@ public class ShopItem
     {
         foreach (KeyValuePair<string, string> tKeyValuePair in ItemEffects)
         {
-            if (float.Parse(tKeyValuePair.Value) > 0)
+            if (float.Parse(tKeyValuePair.Value, System.Globalization.CultureInfo.InvariantCulture) > 0)
             {
                 return tKeyValuePair.Key;
             }
@@ -223,9 +223,9 @@ public class ShopItem
     {
         foreach (KeyValuePair<string, string> tKeyValuePair in ItemEffects)
         {
-            if (float.Parse(tKeyValuePair.Value) > 0)
+            if (float.Parse(tKeyValuePair.Value, System.Globalization.CultureInfo.InvariantCulture) > 0)
             {
-                return float.Parse(tKeyValuePair.Value);
+                return float.Parse(tKeyValuePair.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

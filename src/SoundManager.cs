@@ -98,7 +98,7 @@ public class SoundManager : MonoBehaviour
 				PlayOneShot(clip, sound.mVolume);
 				break;
 			case SoundFamily.Loop:
-				PlayLoop(clip, sound.mVolume);
+				PlayLoop(sound, clip, sound.mVolume);
 				break;
 		}
 	}
@@ -124,7 +124,7 @@ public class SoundManager : MonoBehaviour
 				PlayOneShot(clip, Volume);
 				break;
 			case SoundFamily.Loop:
-				PlayLoop(clip, Volume);
+				PlayLoop(sound, clip, Volume);
 				break;
 		}
 	}
@@ -146,17 +146,17 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A clip already playing on either source only has its volume updated, so repeated calls never
-	/// restart or double a loop. At most two distinct loops play at once; a third is dropped with
-	/// an error.
+	/// A sound already playing on either source, in any of its clip variants, only has its volume
+	/// updated, so repeated calls never restart or double a loop. At most two distinct loops play
+	/// at once; a third is dropped with an error.
 	/// </summary>
-	private static void PlayLoop(AudioClip clip, float volume)
+	private static void PlayLoop(Sound sound, AudioClip clip, float volume)
 	{
-		if (mSLoopSource1.isPlaying && mSLoopSource1.clip == clip)
+		if (mSLoopSource1.isPlaying && System.Array.IndexOf(sound.mAudioClips, mSLoopSource1.clip) >= 0)
 		{
             mSLoopSource1.volume = volume;
 		}
-        else if (mSLoopSource2.isPlaying && mSLoopSource2.clip == clip)
+        else if (mSLoopSource2.isPlaying && System.Array.IndexOf(sound.mAudioClips, mSLoopSource2.clip) >= 0)
 		{
             mSLoopSource2.volume = volume;
 		}

@@ -24,8 +24,15 @@ public class StagePointPickup : StagePickup
 	{
 		if( other.tag.CompareTo( mPlayerTag ) == 0 )
 		{
-			// mAnimObj is null if the object has no AnimatedObject.
-			mAnimObj.PlayAnimation( mAnimPickedUp.name );
+			// With no AnimatedObject there is no pickup animation to end in Sleep, so it hides at once.
+			if( mAnimObj != null )
+			{
+				mAnimObj.PlayAnimation( mAnimPickedUp.name );
+			}
+			else
+			{
+				mGO.SetActive( false );
+			}
 			SupporterTicker.Pulse();
 		}
 			

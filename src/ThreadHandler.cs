@@ -60,11 +60,14 @@ public class ThreadHandler : MonoBehaviour
 
     void OnDestroy()
     {
-        foreach (Thread thread in mActiveThreads)
+        lock (mInstance)
         {
-            thread.Interrupt();
+            foreach (Thread thread in mActiveThreads)
+            {
+                thread.Interrupt();
+            }
+            mActiveThreads.Clear();
         }
-        mActiveThreads.Clear();
     }
 
     void Update()

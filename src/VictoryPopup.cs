@@ -147,7 +147,7 @@ public class VictoryPopup
         urlScheme = urlScheme.Replace("。", "%E3%80%82");
 
         //<Challenge ID><User ID>
-        urlScheme = urlScheme.Replace("<Challenge%20ID>", NeoLanguageManager.Get("A_CHALLENGE"));
+        urlScheme = urlScheme.Replace("<Challenge%20ID>", Uri.EscapeDataString(NeoLanguageManager.Get("A_CHALLENGE")));
         urlScheme = urlScheme.Replace("<User%20ID>", string.Empty);
 
         return urlScheme;

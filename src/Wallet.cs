@@ -20,6 +20,8 @@ public class Wallet : MonoBehaviour {
 	public static int FakeCredits { get { return mFakeCredits; } set { mFakeCredits = value; } }
 	public static TransactionInfo[] Transactions { get; private set; }
 	static Dictionary <string, object> mParsedData = null;
+	const int MAX_UPDATE_RETRIES = 3;
+	static int mFailedUpdates = 0;
 
 	/// <summary>
 	/// Sends a request to update the credits.
@@ -41,6 +43,7 @@ public class Wallet : MonoBehaviour {
 		result.OnCompleteEvent -= UpdateDone;
 		if (result.Success) 
         {
+            mFailedUpdates = 0;
             mParsedData = result.Data;
 				
 			if (AssertParameter("Credits"))
@@ -63,10 +66,10 @@ public class Wallet : MonoBehaviour {
         {
             Debug.LogError("Wallet update error: " + result.Error);
             // Errors caused by the token or the API key stop here. Every other error starts a new
-            // request, and the loop keeps going until the call succeeds or the player goes
-            // offline.
-            if (result.Error == "InvalidTokenId" || result.Error == "IncorrectApiKey")
+            // request, at most MAX_UPDATE_RETRIES times in a row.
+            if (result.Error == "InvalidTokenId" || result.Error == "IncorrectApiKey" || ++mFailedUpdates > MAX_UPDATE_RETRIES)
             {
+                mFailedUpdates = 0;
                 return;
             } 
             else 
@@ -135,7 +138,7 @@ public class Wallet : MonoBehaviour {
 		StringBuilder builder = new StringBuilder();
 
 		for(int i = 0; i < Transactions.Length; i++){
-			builder.AppendFormat(Transactions[i].Print());
+			builder.Append(Transactions[i].Print());
 			builder.AppendLine();
 			builder.AppendLine();
 		}

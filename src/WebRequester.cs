@@ -84,11 +84,14 @@ public class WebRequester : MonoBehaviour
 
         if (www.error != null)
         {
-            result.Failed(www.error);
+            string error = www.error;
+            www.Dispose();
+            result.Failed(error);
             yield break;
         }
 
         string answer = www.text;
+        www.Dispose();
 
         result.Complete(answer);
     }

@@ -1,7 +1,10 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+	[Collection("Engine")]
 	public class AccountTests
 	{
 		const string SignUp = "wait 2; call AccountHandler.SignUp ann@example.com pw123 Ann Lee; wait 1; ";
@@ -42,6 +45,42 @@ namespace Tests
 			Assert.Contains("Log: 65", output);
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "sound  PlayerUnlocked"));
 			Assert.Contains("credits 120, name Fay Fan, points 500, title Supporter", output);
+		}
+
+		[Fact]
+		public void AFailingWalletUpdateIsSentAgainAtMostThreeTimes()
+		{
+			using (var server = new Server.GameServer())
+			{
+				int calls = 0;
+				server.Answered += (name, result) => { if (name == "getcredits") { calls++; server.FailOnce("getcredits"); } };
+				var host = Game.Host(server, TextWriter.Null);
+				host.Play("wait 2; call AccountHandler.SignIn fan@example.com secret; wait 3");
+				server.FailOnce("getcredits");
+				host.Play("call Wallet.UpdateRequest; wait 3");
+				Assert.Equal(4, calls);
+			}
+		}
+
+		[Fact]
+		public void OfflineBundlesWithNoUrlFinishLoadingAndAreNotSavedAsWebUrls()
+		{
+			using (var server = new Server.GameServer())
+			{
+				Game.Host(server, TextWriter.Null).Play("wait 2");
+				Application.internetReachability = NetworkReachability.NotReachable;
+				try
+				{
+					AssetBundleManager.Initialize(new[] { new BundleData("", 0) });
+					Assert.Equal(WebserviceStatus.UP, AssetBundleManager.Status);
+					Assert.False(PlayerPrefs.HasKey("PlayerBundle0"));
+					bool done = false;
+					AssetBundleManager.OnInitializationDone += () => done = true;
+					AssetBundleManager.Initialize(new[] { new BundleData("", 0) });
+					Assert.True(done);
+				}
+				finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+			}
 		}
 	}
 }

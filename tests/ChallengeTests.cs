@@ -52,6 +52,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BoostValuesAreReadTheSameUnderACommaDecimalLocale()
+		{
+			string output = Game.Run(SignedIn + "tap Menu/_02MainMenu/ChallengesButton; wait 1; tap Menu/_05SelectChallenge/PlayButton; wait 1; "
+				+ "tap Menu/_06LockerRoom/AddClearButton; wait 0.5; show", ("LANG", "de_DE.UTF-8"), ("LC_ALL", "de_DE.UTF-8"));
+			Assert.Contains("BuyButton/Cost: 531", output);
+		}
+
+		[Fact]
+		public void ReenteringAfterALanguageChangeKeepsOneSetOfCardsAndAStartedGameLowersTheSpinnerOnce()
+		{
+			using (var server = new Server.GameServer())
+			{
+				var host = Game.Host(server, TextWriter.Null);
+				host.Play(SignedIn + "tap Menu/_02MainMenu/ChallengesButton; wait 1; tap Menu/_05SelectChallenge/BackButton; wait 1; "
+					+ "call NeoLanguageManager.SetLanguage French; tap Menu/_02MainMenu/ChallengesButton; wait 1");
+				Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UIListItemContainer>().Length);
+				host.Play("tap Menu/_05SelectChallenge/PlayButton; wait 1; tap Menu/_06LockerRoom/BackButton; wait 1");
+				SpinningFootballManager.IncreaseSpinningFootball();
+				host.Play("wait 0.5");
+				Assert.Equal(1, SpinningFootballManager.FootballCount);
+				SpinningFootballManager.DisableSpinningFootball();
+			}
+		}
+
+		[Fact]
 		public void AFailedScoreSubmissionIsOfferedAgain()
 		{
 			using (var server = new Server.GameServer())

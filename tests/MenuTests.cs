@@ -48,11 +48,13 @@ namespace Tests
 		{
 			string[] shows = Game.Shows(Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; tap Menu/_04Settings/LanguageButton; wait 1; show; "
 				+ "tap Language/LanguageChoicePopup/Buttons/fr; wait 1; tap Menu/_04Settings/TermsButton; wait 1; show; "
+				+ "call SyncedWebLanguageRequester.Get Settings; call SyncedWebLanguageRequester.DefaultGet Play; call NeoLanguageManager.get_Keys; "
 				+ "call NeoLanguageManager.CheckUpdate 2; tap TextScrollPopups/ScrollPopup/Close; key Escape; wait 1; show"));
 			Assert.Equal(2, shows[0].Split('\n').Count(l => l.StartsWith("button Language/LanguageChoicePopup/Buttons/")));
 			Assert.Contains("Menu/_04Settings/Title: Réglages", shows[1]);
 			Assert.Contains("Text: Conditions d'utilisation", shows[1]);
 			Assert.Contains("Menu/_02MainMenu/Title: Menu principal (du serveur)", shows[2]);
+			Assert.Contains("= Réglages\n= Play\n= System.String[]", shows[2]);
 		}
 
 		[Fact]
@@ -60,10 +62,12 @@ namespace Tests
 		{
 			var data = ("GAME_DATA_DIR", Game.TempDir());
 			Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; tap Menu/_04Settings/SoundButton; call GameplayQuality.set_EffectQuality Low; wait 1", data);
-			string output = Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; wait 1; call SoundManager.get_Mute; call GameplayQuality.get_EffectQuality", data);
+			string output = Game.Run("wait 2; tap Menu/_02MainMenu/SettingsButton; wait 1; call SoundManager.get_Mute; call GameplayQuality.get_EffectQuality; "
+				+ "call EliasMusicManager.PlayMusic Music/MenuTheme; wait 1", data);
 			Assert.Contains("= True", output);
 			Assert.Contains("= Low", output);
 			Assert.DoesNotContain("sound  ButtonClick", output);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "sound  MenuTheme"));
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,10 +14,11 @@ namespace Tests
 	public class MatchFixture : IDisposable
 	{
 		readonly Server.GameServer mServer = new Server.GameServer();
+		public readonly Example.Host Host;
 
 		public MatchFixture()
 		{
-			Game.Host(mServer, TextWriter.Null).Play("wait 2; tap Menu/_02MainMenu/PracticeButton; wait 1; tap HowToPlay/DoneButton; wait 0.5");
+			(Host = Game.Host(mServer, TextWriter.Null)).Play("wait 2; tap Menu/_02MainMenu/PracticeButton; wait 1; tap HowToPlay/DoneButton; wait 0.5");
 		}
 
 		public void Dispose() { mServer.Dispose(); }
@@ -25,8 +27,11 @@ namespace Tests
 	[Collection("Engine")]
 	public class ScoringTests : IClassFixture<MatchFixture>
 	{
+		readonly MatchFixture mMatch;
+
 		public ScoringTests(MatchFixture match)
 		{
+			mMatch = match;
 			ScoreHandler.BeginSession();
 			ScoreHandler.BeginShot(0.5f);
 			ScoreHandler.RegisterCurrentTarget(UnityEngine.Object.FindObjectOfType<StageTarget>());
@@ -85,6 +90,26 @@ namespace Tests
 			Assert.Equal(0, ScoreHandler.EndShot(false, 7));
 			Assert.Equal(goal, ScoreHandler.Score);
 			Assert.False(ScoreHandler.SessionResult.mShots[1].mGoal);
+		}
+
+		[Fact]
+		public void AFadedCheerStopsItsLoopAndTheSmashedGoalieLeavesAHole()
+		{
+			CrowdCheer cheer = UnityEngine.Object.FindObjectOfType<CrowdCheer>();
+			AudioSource Loop() { return UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.isPlaying && s.clip != null && s.clip.name == "CrowdMid"); }
+			cheer.SetCheerValue(0.6f);
+			float volume = Loop().volume;
+			cheer.FadeOutCheer();
+			mMatch.Host.Run("wait 0.1");
+			Assert.InRange(Loop().volume, volume - 0.1f, volume);
+			mMatch.Host.Run("wait 4");
+			Assert.Null(Loop());
+
+			GoalHole hole = UnityEngine.Object.FindObjectOfType<GoalHole>();
+			float z = hole.Z;
+			hole.Place(new Vector3(2f, 1f, z + 3f));
+			Assert.True(hole.renderer.enabled);
+			Assert.True(hole.transform.position == new Vector3(2f, 1f, z));
 		}
 	}
 }

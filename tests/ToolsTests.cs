@@ -57,7 +57,7 @@ namespace Tests
 				pool.ReleaseObj(extra);
 				host.Run("wait 0.1");
 				Assert.True(extra == null);
-				Assert.True(first == null && second == null);
+				Assert.False(first == null || second == null);
 			}
 		}
 
@@ -68,7 +68,8 @@ namespace Tests
 			Assert.Equal(9, mesh.vertices.Length);
 			Assert.Equal(24, mesh.triangles.Length);
 			Assert.True(mesh.vertices[0] == new Vector3(-0.5f, 0f, -0.5f));
-			Assert.True(mesh.vertices[8] == new Vector3(1f / 6f, 0f, 1f / 6f));
+			Assert.True(mesh.vertices[8] == new Vector3(0.5f, 0f, 0.5f));
+			Assert.True(mesh.uv[8] == new Vector2(1f, 1f));
 			Assert.All(mesh.normals, n => Assert.True(n == Vector3.up));
 			Assert.Equal(new[] { 0, 3, 4, 0, 4, 1 }, mesh.triangles.Take(6));
 		}
@@ -98,10 +99,26 @@ namespace Tests
 			Assert.True(played.ShouldUpdate());
 			Assert.False(played.ShouldUpdate());
 
-			CachedChallenge copy = CachedChallenge.Parse(played.ToString());
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			string printed = played.ToString();
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			CachedChallenge copy = CachedChallenge.Parse(printed);
+			System.Globalization.CultureInfo.CurrentCulture = culture;
 			Assert.Equal("c1", copy.mChallenge);
 			Assert.Equal(Json.Serialize(played.mData), Json.Serialize(copy.mData));
 			Assert.True(Math.Abs((copy.mLastUpdated - played.mLastUpdated).TotalSeconds) < 1);
+		}
+
+		[Fact]
+		public void TheChallengeCacheMatchesChallengesById()
+		{
+			ChallengeData[] Fetched() { return new[] { new ChallengeData(Cached(TimeSpan.FromDays(3), TimeSpan.Zero).mData) }; }
+			ChallengeCache.FillCache(Fetched());
+			Assert.True(ChallengeCache.CacheIsIntact(Fetched()));
+			ChallengeCache.UpdateCache(Fetched());
+			Assert.Equal(1, ChallengeCache.CacheCount);
+			ChallengeCache.ClearCache();
 		}
 	}
 }
