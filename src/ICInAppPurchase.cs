@@ -118,7 +118,7 @@ public static class ICInAppPurchase
 		{
 			for(int j = 0; j < mMarketItems.Length; ++j)
 			{
-				if(mMarketItems[j].MarketID.Trim() == mPendingValueChecks[i].ProductID)
+				if(mMarketItems[j].MarketID == mPendingValueChecks[i].ProductID)
 				{
 					mPendingValueChecks[i].OnResultFound(mMarketItems[j].ICGWorth);
 					break;
@@ -140,7 +140,7 @@ public static class ICInAppPurchase
 		
 		for(int i = 0; i < mMarketItems.Length; ++i)
 		{
-			if(mMarketItems[i].MarketID.Trim() == productID)
+			if(mMarketItems[i].MarketID == productID)
 			{
 				found = true;
 				resultAction(mMarketItems[i].ICGWorth);
@@ -219,7 +219,7 @@ public static class ICInAppPurchase
 			// Store SKUs with no matching enabled market item are left out of the products shown.
 			foreach(MarketItem item in mMarketItems)
 			{
-				if(item.MarketID.Trim() != next.ProductID)
+				if(item.MarketID != next.ProductID)
 				{
 					continue;
 				}

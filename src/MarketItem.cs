@@ -51,7 +51,8 @@ public class MarketItem
 
 		if (AssertData(parsedData, "MarketId"))
 		{
-			MarketID = (string)parsedData["MarketId"];
+			// Trimmed as the store query sends it, so the IDs the store returns match.
+			MarketID = ((string)parsedData["MarketId"]).Trim();
 		}
 
 		if (AssertData(parsedData, "Name"))
