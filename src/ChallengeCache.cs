@@ -12,7 +12,7 @@ public static class ChallengeCache
   /// Starts at load time, so the age check measures from startup until the first fill.
   /// </summary>
   private static DateTime mLastCacheTime = DateTime.UtcNow;
-  private static ChallengeCache.ChallengeMiniCache mLastPlayedChallenge = new ChallengeCache.ChallengeMiniCache(0, string.Empty);
+  private static ChallengeMiniCache mLastPlayedChallenge = new ChallengeMiniCache(0, string.Empty);
 
   public static bool HasCache
   {
@@ -45,7 +45,7 @@ public static class ChallengeCache
     }
   }
 
-  public static ChallengeCache.ChallengeMiniCache MiniCache
+  public static ChallengeMiniCache MiniCache
   {
     get
     {
@@ -63,7 +63,7 @@ public static class ChallengeCache
       return;
     mChallengeCache.Clear();
     // Setting the list to null makes HasCache false, forcing a fetch.
-    mChallengeCache = (List<ChallengeData>) null;
+    mChallengeCache = null;
   }
 
   public static void FillCache(ChallengeData[] dataArray)
@@ -81,8 +81,8 @@ public static class ChallengeCache
     for (int index = 0; index < data.Length; ++index)
     {
       // A challenge already cached, found by its ID, is replaced.
-      if (mChallengeCache.Exists((Predicate<ChallengeData>) (x => x.mChallengeID == data[index].mChallengeID)))
-        mChallengeCache[mChallengeCache.FindIndex((Predicate<ChallengeData>) (x => x.mChallengeID == data[index].mChallengeID))] = data[index];
+      if (mChallengeCache.Exists(x => x.mChallengeID == data[index].mChallengeID))
+        mChallengeCache[mChallengeCache.FindIndex(x => x.mChallengeID == data[index].mChallengeID)] = data[index];
       else
         mChallengeCache.Add(data[index]);
     }
@@ -102,20 +102,20 @@ public static class ChallengeCache
   {
     if (dataArray.Length != mChallengeCache.Count)
       return false;
-    bool flag = true;
+    bool intact = true;
     for (int index = 0; index < dataArray.Length; ++index)
     {
-      if (mChallengeCache.Exists((Predicate<ChallengeData>) (x => x.mChallengeID == dataArray[index].mChallengeID)))
+      if (mChallengeCache.Exists(x => x.mChallengeID == dataArray[index].mChallengeID))
       {
-        flag = true;
+        intact = true;
       }
       else
       {
-        flag = false;
+        intact = false;
         break;
       }
     }
-    return flag;
+    return intact;
   }
 
   /// <summary>

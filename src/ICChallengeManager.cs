@@ -37,7 +37,7 @@ public abstract class ICChallengeManager : MonoBehaviour
   {
     get
     {
-      return (UnityEngine.Object) this.mUIScrollList != (UnityEngine.Object) null ? this.mUIScrollList.SnappedItem.Index : 0;
+      return this.mUIScrollList != null ? this.mUIScrollList.SnappedItem.Index : 0;
     }
   }
 
@@ -52,7 +52,7 @@ public abstract class ICChallengeManager : MonoBehaviour
     // the web service.
     if (ChallengeCache.HasCache & timeSpan.TotalMinutes < 5)
     {
-      Debug.Log((object) ("Entering screen: " + this.name + ". Loading Challenges from Cache."));
+      Debug.Log("Entering screen: " + this.name + ". Loading Challenges from Cache.");
       // First entry with a fresh cache builds the cards from it, then refetches the last played
       // challenge if one was recorded.
       if (!this.mHasInitiated)
@@ -63,9 +63,9 @@ public abstract class ICChallengeManager : MonoBehaviour
       }
       else
       {
-        Debug.Log((object) ("Entering screen: " + this.name + ". Challenges already loaded."));
+        Debug.Log("Entering screen: " + this.name + ". Challenges already loaded.");
         // The snap delegate is removed in OnDisable, so it must be added again on every enable.
-        this.mUIScrollList.AddItemSnappedDelegate(new UIScrollList.ItemSnappedDelegate(this.UpdateNavButtons));
+        this.mUIScrollList.AddItemSnappedDelegate(this.UpdateNavButtons);
         this.mUIScrollList.ScrollToItem(this.mLastViewedChallenge, 0.25f);
       }
     }
@@ -75,26 +75,26 @@ public abstract class ICChallengeManager : MonoBehaviour
       // web callback ends the chain.
       SpinningFootballManager.IncreaseSpinningFootball();
       this.ClearChallenges();
-      WebServices.ListChallengeIDs().OnCompleteEvent = new Action<WebResult>(this.OnListChallengeIDsDone);
+      WebServices.ListChallengeIDs().OnCompleteEvent = this.OnListChallengeIDsDone;
     }
   }
 
   protected virtual void OnDisable()
   {
     // Removing with a new delegate instance works because delegates compare by target and method.
-    this.mUIScrollList.RemoveItemSnappedDelegate(new UIScrollList.ItemSnappedDelegate(this.UpdateNavButtons));
+    this.mUIScrollList.RemoveItemSnappedDelegate(this.UpdateNavButtons);
   }
 
   protected virtual void Awake()
   {
     // Subscribed in Awake and removed in OnDestroy, so cache clearing on language change still
     // happens while the screen is disabled.
-    NeoLanguageManager.OnChangeLanguage += new Action(this.OnLanguageChanged);
+    NeoLanguageManager.OnChangeLanguage += this.OnLanguageChanged;
   }
 
   protected virtual void OnDestroy()
   {
-    NeoLanguageManager.OnChangeLanguage -= new Action(this.OnLanguageChanged);
+    NeoLanguageManager.OnChangeLanguage -= this.OnLanguageChanged;
   }
 
   protected void ApplyDataFromCache()
@@ -103,7 +103,7 @@ public abstract class ICChallengeManager : MonoBehaviour
     this.mSortedChallengeData = this.SortChallenges(ChallengeCache.LoadFromCache());
     this.RefreshToasts();
     this.InstantiateChallenges(this.mSortedChallengeData);
-    this.mUIScrollList.AddItemSnappedDelegate(new UIScrollList.ItemSnappedDelegate(this.UpdateNavButtons));
+    this.mUIScrollList.AddItemSnappedDelegate(this.UpdateNavButtons);
     // The stored index may point past the end if the cache shrank, so it falls back to the first
     // card.
     if (this.mUIScrollList.Count - 1 < ChallengeCache.MiniCache.Index)
@@ -119,12 +119,12 @@ public abstract class ICChallengeManager : MonoBehaviour
   protected void UpdateDataFromCache()
   {
     this.mSortedChallengeData = this.SortChallenges(ChallengeCache.LoadFromCache());
-    for (int index1 = 0; index1 < this.mSortedChallengeData.Length; ++index1)
+    for (int index = 0; index < this.mSortedChallengeData.Length; ++index)
     {
-      foreach (ICChallengeTemplate mChallenge in this.mChallenges)
+      foreach (ICChallengeTemplate challenge in this.mChallenges)
       {
-        if (mChallenge.Data.mChallengeID == this.mSortedChallengeData[index1].mChallengeID)
-          mChallenge.UpdateData(this.mSortedChallengeData[index1]);
+        if (challenge.Data.mChallengeID == this.mSortedChallengeData[index].mChallengeID)
+          challenge.UpdateData(this.mSortedChallengeData[index]);
       }
     }
     this.UpdateNavButtons();
@@ -149,12 +149,12 @@ public abstract class ICChallengeManager : MonoBehaviour
         this.mChallengeIDs[index] = (string) data[index];
         challengeIds.Add(this.mChallengeIDs[index]);
       }
-      WebServices.GetChallengeDetails(challengeIds).OnCompleteEvent = new Action<WebResult>(this.OnListChallengesDone);
+      WebServices.GetChallengeDetails(challengeIds).OnCompleteEvent = this.OnListChallengesDone;
     }
     else
     {
       SpinningFootballManager.DecreaseSpinningFootball();
-      Debug.Log((object) "Data did not contain a key named 'ChallengeIds'");
+      Debug.Log("Data did not contain a key named 'ChallengeIds'");
     }
   }
 
@@ -167,7 +167,7 @@ public abstract class ICChallengeManager : MonoBehaviour
     if (!result.Success)
     {
       this.LaunchErrorPopup(NeoLanguageManager.Get(result.Error));
-      Debug.Log((object) ("ICChallengeManager::Failure to List Challenges!: " + result.Error));
+      Debug.Log("ICChallengeManager::Failure to List Challenges!: " + result.Error);
     }
     else
     {
@@ -179,7 +179,7 @@ public abstract class ICChallengeManager : MonoBehaviour
       this.mSortedChallengeData = this.SortChallenges(this.mAllChallengeData);
       this.RefreshToasts();
       this.InstantiateChallenges(this.mSortedChallengeData);
-      this.mUIScrollList.AddItemSnappedDelegate(new UIScrollList.ItemSnappedDelegate(this.UpdateNavButtons));
+      this.mUIScrollList.AddItemSnappedDelegate(this.UpdateNavButtons);
       this.mUIScrollList.ScrollToItem(ChallengeCache.MiniCache.Index, 0.25f);
     }
   }
@@ -189,7 +189,7 @@ public abstract class ICChallengeManager : MonoBehaviour
     this.mHasInitiated = true;
     if (!result.Success)
     {
-      Debug.Log((object) ("ICChallengeManager::Failure to update specific Challenge ID: " + result.Error));
+      Debug.Log("ICChallengeManager::Failure to update specific Challenge ID: " + result.Error);
     }
     else
     {
@@ -205,22 +205,22 @@ public abstract class ICChallengeManager : MonoBehaviour
   {
     List<string> challengeIds = new List<string>();
     challengeIds.Add(challengeID);
-    WebServices.GetChallengeDetails(challengeIds).OnCompleteEvent = new Action<WebResult>(this.OnSpecificChallengeUpdateDone);
+    WebServices.GetChallengeDetails(challengeIds).OnCompleteEvent = this.OnSpecificChallengeUpdateDone;
   }
 
   protected void InstantiateChallenges(ChallengeData[] sortedData)
   {
     // The template is loaded once from Resources and reused for every card.
-    if ((UnityEngine.Object) this.mTemplate == (UnityEngine.Object) null)
+    if (this.mTemplate == null)
       this.mTemplate = Resources.Load("ICChallengeTemplate", typeof (ICChallengeTemplate)) as ICChallengeTemplate;
     List<ICChallengeTemplate> icChallengeTemplateList = new List<ICChallengeTemplate>();
     for (int index = 0; index < sortedData.Length; ++index)
     {
-      ICChallengeTemplate icChallengeTemplate = UnityEngine.Object.Instantiate((UnityEngine.Object) this.mTemplate) as ICChallengeTemplate;
+      ICChallengeTemplate icChallengeTemplate = UnityEngine.Object.Instantiate(this.mTemplate) as ICChallengeTemplate;
       icChallengeTemplate.SetData(sortedData[index]);
       icChallengeTemplate.name = sortedData[index].mName;
       icChallengeTemplateList.Add(icChallengeTemplate);
-      this.mUIScrollList.AddItem((IUIListObject) icChallengeTemplate.GetComponent<UIListItemContainer>());
+      this.mUIScrollList.AddItem(icChallengeTemplate.GetComponent<UIListItemContainer>());
     }
     this.mChallenges = icChallengeTemplateList.ToArray();
     // An empty challenge list shows the no-challenges object.
@@ -267,11 +267,11 @@ public abstract class ICChallengeManager : MonoBehaviour
     this.mUIScrollList.ClearList(false);
     if (this.mChallenges != null)
     {
-      foreach (ICChallengeTemplate mChallenge in this.mChallenges)
-        UnityEngine.Object.Destroy(mChallenge.gameObject);
+      foreach (ICChallengeTemplate challenge in this.mChallenges)
+        UnityEngine.Object.Destroy(challenge.gameObject);
     }
-    this.mChallenges = (ICChallengeTemplate[]) null;
-    this.mSortedChallengeData = (ChallengeData[]) null;
+    this.mChallenges = null;
+    this.mSortedChallengeData = null;
   }
 
   protected void OnLanguageChanged()

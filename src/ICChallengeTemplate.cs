@@ -17,11 +17,11 @@ public class ICChallengeTemplate : MonoBehaviour
   /// Each panel wraps one root object; only one panel shows at a time, chosen by
   /// UpdateCurrentRound.
   /// </summary>
-  public ICChallengeTemplate.CurrentRound mCurrentRound;
-  public ICChallengeTemplate.FinishedRound mFinishedRound;
-  public ICChallengeTemplate.LockedChallenge mLockedChallenge;
-  public ICChallengeTemplate.LockedRound mLockedRound;
-  public ICChallengeTemplate.UnengagedRound mUnengagedRound;
+  public CurrentRound mCurrentRound;
+  public FinishedRound mFinishedRound;
+  public LockedChallenge mLockedChallenge;
+  public LockedRound mLockedRound;
+  public UnengagedRound mUnengagedRound;
   public RoundButton[] mRoundButtons;
   public GameObject mSTAMPCurrentlyQualified;
   public GameObject mSTAMPCurrentTopScore;
@@ -40,7 +40,7 @@ public class ICChallengeTemplate : MonoBehaviour
   private Material mMaterial;
   private Texture PrizeTexture;
 
-  private void UpdateStamps(ICChallengeTemplate.Stamp s)
+  private void UpdateStamps(Stamp s)
   {
     this.mSTAMPCurrentlyQualified.SetActive(false);
     this.mSTAMPCurrentTopScore.SetActive(false);
@@ -48,16 +48,16 @@ public class ICChallengeTemplate : MonoBehaviour
     this.mSTAMPWinner.SetActive(false);
     switch (s)
     {
-      case ICChallengeTemplate.Stamp.CURRENTLY_QUALIFIED:
+      case Stamp.CURRENTLY_QUALIFIED:
         this.mSTAMPCurrentlyQualified.SetActive(true);
         break;
-      case ICChallengeTemplate.Stamp.CURRENTLY_TOP_SCORE:
+      case Stamp.CURRENTLY_TOP_SCORE:
         this.mSTAMPCurrentTopScore.SetActive(true);
         break;
-      case ICChallengeTemplate.Stamp.QUALIFIED:
+      case Stamp.QUALIFIED:
         this.mSTAMPQualified.SetActive(true);
         break;
-      case ICChallengeTemplate.Stamp.WINNER:
+      case Stamp.WINNER:
         this.mSTAMPWinner.SetActive(true);
         break;
     }
@@ -83,11 +83,11 @@ public class ICChallengeTemplate : MonoBehaviour
   {
     // Setup waits until the end of the frame after SetData, so fields read before then still hold
     // old values.
-    yield return (object) new WaitForEndOfFrame();
+    yield return new WaitForEndOfFrame();
     this.Availability = this.Data.mAvailability;
-    this.UpdateStamps(ICChallengeTemplate.Stamp.NONE);
+    this.UpdateStamps(Stamp.NONE);
     this.HideAllRounds();
-    if ((UnityEngine.Object) this.mMaterial == (UnityEngine.Object) null)
+    if (this.mMaterial == null)
     {
       // The material is fetched once and the prize image hidden until its texture arrives.
       this.mMaterial = this.mPrizeImage.renderer.material;
@@ -95,24 +95,24 @@ public class ICChallengeTemplate : MonoBehaviour
     }
     this.mChallengeTitle.text = this.Data.mName;
     this.mChallengeDuration.text = this.FormatChallengeTime(this.Data.mStartDate, this.Data.mEndDate);
-    int index1 = 0;
-    while (index1 < this.mRoundButtons.Length)
+    int index = 0;
+    while (index < this.mRoundButtons.Length)
     {
-      this.mRoundButtons[index1].SetState(RoundButton.RoundButtonState.OFF);
-      ++index1;
+      this.mRoundButtons[index].SetState(RoundButton.RoundButtonState.OFF);
+      ++index;
     }
     // Buttons are filled from the end of mRoundButtons backwards, so round 0 gets the last button.
     // With 5 buttons and 3 rounds, rounds 0,1,2 use buttons 4,3,2 and buttons 0,1 stay off.
     this.mRoundButtonsArranged = new RoundButton[this.Data.mRounds.Length];
-    int index2 = this.mRoundButtonsArranged.Length - 1;
-    while (index2 >= 0)
+    int slot = this.mRoundButtonsArranged.Length - 1;
+    while (slot >= 0)
     {
-      this.mRoundButtonsArranged[index2] = this.mRoundButtons[this.mRoundButtons.Length - index2 - 1];
-      this.mRoundButtonsArranged[index2].Index = this.mRoundButtonsArranged.Length - index2 - 1;
-      this.mRoundButtonsArranged[index2].SetActive(true);
-      this.mRoundButtonsArranged[index2].SetState(RoundButton.RoundButtonState.NORMAL);
-      this.mRoundButtonsArranged[index2].SetRoundOver(this.Data.mRounds[this.mRoundButtonsArranged[index2].Index].mEndDate < DateTime.UtcNow);
-      --index2;
+      this.mRoundButtonsArranged[slot] = this.mRoundButtons[this.mRoundButtons.Length - slot - 1];
+      this.mRoundButtonsArranged[slot].Index = this.mRoundButtonsArranged.Length - slot - 1;
+      this.mRoundButtonsArranged[slot].SetActive(true);
+      this.mRoundButtonsArranged[slot].SetState(RoundButton.RoundButtonState.NORMAL);
+      this.mRoundButtonsArranged[slot].SetRoundOver(this.Data.mRounds[this.mRoundButtonsArranged[slot].Index].mEndDate < DateTime.UtcNow);
+      --slot;
     }
     this.mCurrentRoundIndex = this.Data.mCurrentActiveRoundIndex;
     // Same reversed mapping: round r lives at slot Length - r - 1.
@@ -175,26 +175,26 @@ public class ICChallengeTemplate : MonoBehaviour
   {
     TimeSpan timeSpan = this.Data.mRounds[round].mEndDate - DateTime.UtcNow;
     this.mChallengeDuration.text = (timeSpan.TotalHours > 48.0 ? NeoLanguageManager.Get("SELECT_CHALLENGE_ROUND_ENDS") : NeoLanguageManager.Get("SELECT_CHALLENGE_ROUND_ENDS_IN")) + " " + this.FormatRoundTime(this.Data.mRounds[round].mStartDate, this.Data.mRounds[round].mEndDate, true);
-    int num1 = this.Data.mRounds[round].Division.mQualifyingScore != null ? Mathf.RoundToInt((float) this.Data.mRounds[round].Division.mQualifyingScore.Score) : 0;
-    int num2 = Mathf.RoundToInt((float) this.Data.mRounds[round].Division.mOwnScore);
+    int qualifyingScore = this.Data.mRounds[round].Division.mQualifyingScore != null ? Mathf.RoundToInt((float) this.Data.mRounds[round].Division.mQualifyingScore.Score) : 0;
+    int ownScore = Mathf.RoundToInt((float) this.Data.mRounds[round].Division.mOwnScore);
     // Fraction of the qualifying score reached. 30 of 120 gives 0.25, shown as 25%.
-    float num3 = (float) this.Data.mRounds[round].Division.mOwnScore / (float) this.Data.mRounds[round].Division.mQualifyingScore.Score;
+    float progress = (float) this.Data.mRounds[round].Division.mOwnScore / (float) this.Data.mRounds[round].Division.mQualifyingScore.Score;
     this.mCurrentRound.SetActive(true);
-    this.mCurrentRound.mQualifyingScore_Score.Text = num1.ToString();
-    this.mCurrentRound.mUserScore_Score.Text = num2.ToString();
-    this.mCurrentRound.mScoreSlider_Slider.Value = num3;
+    this.mCurrentRound.mQualifyingScore_Score.Text = qualifyingScore.ToString();
+    this.mCurrentRound.mUserScore_Score.Text = ownScore.ToString();
+    this.mCurrentRound.mScoreSlider_Slider.Value = progress;
     // Percentage is rounded to one decimal and capped at 100, though the slider value is not
     // capped.
-    this.mCurrentRound.mScoreSlider_Percentage.Text = Math.Min(Math.Round((double) (num3 * 100f), 1), 100.0).ToString() + "%";
-    ((Component) this.mCurrentRound.mScoreSlider_Slider).gameObject.SetActive(this.Data.mRounds[round].Division.mOwnScore < this.Data.mRounds[round].Division.mQualifyingScore.Score);
+    this.mCurrentRound.mScoreSlider_Percentage.Text = Math.Min(Math.Round(progress * 100f, 1), 100.0).ToString() + "%";
+    this.mCurrentRound.mScoreSlider_Slider.gameObject.SetActive(this.Data.mRounds[round].Division.mOwnScore < this.Data.mRounds[round].Division.mQualifyingScore.Score);
     // Top score beats qualified; below the qualifying mark no stamp is shown.
     if (this.Data.mRounds[round].Division.mHighestScore == this.Data.mRounds[round].Division.mOwnScore)
-      this.UpdateStamps(ICChallengeTemplate.Stamp.CURRENTLY_TOP_SCORE);
+      this.UpdateStamps(Stamp.CURRENTLY_TOP_SCORE);
     else
     {
       if (this.Data.mRounds[round].Division.mOwnScore < this.Data.mRounds[round].Division.mQualifyingScore.Score)
         return;
-      this.UpdateStamps(ICChallengeTemplate.Stamp.CURRENTLY_QUALIFIED);
+      this.UpdateStamps(Stamp.CURRENTLY_QUALIFIED);
     }
   }
 
@@ -233,8 +233,8 @@ public class ICChallengeTemplate : MonoBehaviour
     DateTime utcNow = DateTime.UtcNow;
     // Sum of the signs of now against start and end: 0 while inside the round, -2 before it, 2
     // after it.
-    int num = (int) ((double) Mathf.Sign((float) utcNow.CompareTo(start)) + (double) Mathf.Sign((float) utcNow.CompareTo(end)));
-    if (num == 0)
+    int phase = (int) (Mathf.Sign(utcNow.CompareTo(start)) + Mathf.Sign(utcNow.CompareTo(end)));
+    if (phase == 0)
     {
       TimeSpan timeSpan = end - utcNow;
       // Under an hour gives minutes, under 48 hours gives whole hours, else the end date. 95
@@ -246,14 +246,14 @@ public class ICChallengeTemplate : MonoBehaviour
       return this.GetMonth(end.Month) + " " + end.Day.ToString();
     }
     // Before the round, the full range shows unless only the end was asked for.
-    if (num < 0 && !onlyShowEnd)
-      return this.GetMonth(start.Month) + " " + (object) start.Day + " - " + this.GetMonth(end.Month) + " " + (object) end.Day;
+    if (phase < 0 && !onlyShowEnd)
+      return this.GetMonth(start.Month) + " " + start.Day + " - " + this.GetMonth(end.Month) + " " + end.Day;
     return this.GetMonth(end.Month) + " " + end.Day.ToString();
   }
 
   private string FormatChallengeTime(DateTime start, DateTime end)
   {
-    return this.GetMonth(start.Month) + " " + (object) start.Day + " - " + this.GetMonth(end.Month) + " " + (object) end.Day;
+    return this.GetMonth(start.Month) + " " + start.Day + " - " + this.GetMonth(end.Month) + " " + end.Day;
   }
 
   private string GetMonth(int month)
@@ -298,7 +298,7 @@ public class ICChallengeTemplate : MonoBehaviour
     this.mIsGettingPrizeImage = true;
     this.mLoadingIndicator.SetActive(true);
     // Only the first detailed prize's image is shown.
-    TextureDownloader.GetTexture(this.Data.mDetailedPrizes[0].ImageURL, new Action<Texture>(this.SetPrizeImage));
+    TextureDownloader.GetTexture(this.Data.mDetailedPrizes[0].ImageURL, this.SetPrizeImage);
   }
 
   private void SetPrizeImage(Texture tex)
@@ -306,12 +306,12 @@ public class ICChallengeTemplate : MonoBehaviour
     this.mIsGettingPrizeImage = false;
     this.mHasSetPrizeImage = true;
     // The card may be destroyed before the download ends, so these objects are checked.
-    if ((bool) ((UnityEngine.Object) this.mPrizeImage))
+    if (this.mPrizeImage != null)
       this.mPrizeImage.SetActive(true);
-    if ((UnityEngine.Object) this.mMaterial == (UnityEngine.Object) null)
+    if (this.mMaterial == null)
       this.mMaterial = this.mPrizeImage.renderer.material;
     this.mMaterial.SetTexture("_MainTex", tex);
-    if (!(bool) ((UnityEngine.Object) this.mLoadingIndicator))
+    if (this.mLoadingIndicator == null)
       return;
     this.mLoadingIndicator.SetActive(false);
   }
@@ -354,7 +354,7 @@ public class ICChallengeTemplate : MonoBehaviour
   }
 
   [Serializable]
-  public class CurrentRound : ICChallengeTemplate.RoundObject
+  public class CurrentRound : RoundObject
   {
     public SpriteText mQualifyingScore_Title;
     public SpriteText mQualifyingScore_Score;
@@ -365,7 +365,7 @@ public class ICChallengeTemplate : MonoBehaviour
   }
 
   [Serializable]
-  public class FinishedRound : ICChallengeTemplate.RoundObject
+  public class FinishedRound : RoundObject
   {
     public SpriteText mTopScore_Title;
     public SpriteText mTopScore_Score;
@@ -374,19 +374,19 @@ public class ICChallengeTemplate : MonoBehaviour
   }
 
   [Serializable]
-  public class LockedChallenge : ICChallengeTemplate.RoundObject
+  public class LockedChallenge : RoundObject
   {
   }
 
   [Serializable]
-  public class LockedRound : ICChallengeTemplate.RoundObject
+  public class LockedRound : RoundObject
   {
     public UnityEngine.UI.Text mDuration_Title;
     public UnityEngine.UI.Text mDuration_Duration;
   }
 
   [Serializable]
-  public class UnengagedRound : ICChallengeTemplate.RoundObject
+  public class UnengagedRound : RoundObject
   {
   }
 
