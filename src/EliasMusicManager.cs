@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// State of one playing music track. Volume targets are multiplied by baseVolume when fading.
 /// </summary>
-public class LolMusic
+public class PlayingMusic
 {
 	public string soundID;
 	public AudioSource source;
@@ -19,7 +19,7 @@ public class LolMusic
 public class EliasMusicManager : MonoBehaviour {
 	public AutoIncreasePool mAudioSourcePool;
 
-	private LolMusic[] mMusicSources;
+	private PlayingMusic[] mMusicSources;
 
 	private static EliasMusicManager Local;
 
@@ -45,7 +45,7 @@ public class EliasMusicManager : MonoBehaviour {
 		if (Local == null)
 		{
 			Local = this;
-			mMusicSources = new LolMusic[0];
+			mMusicSources = new PlayingMusic[0];
 			DontDestroyOnLoad(Local.gameObject);
 			Local.mAudioSourcePool.StayAlive();
 		}
@@ -76,7 +76,7 @@ public class EliasMusicManager : MonoBehaviour {
 
 		// Replaying a track already playing only cancels its fade-out and resets its fade targets;
 		// no second source is started.
-		LolMusic music = MusicPlaying(id);
+		PlayingMusic music = MusicPlaying(id);
 		if(music != null) //Already playing
 		{
 			music.fadeOutAndStop = false;
@@ -88,8 +88,8 @@ public class EliasMusicManager : MonoBehaviour {
 		}
 		
 		// Id is a Resources path; a missing clip is ignored.
-		AudioClip cl = Resources.Load(id) as AudioClip;
-		if(cl == null)
+		AudioClip clip = Resources.Load(id) as AudioClip;
+		if(clip == null)
 		{
 			return;
 		}
@@ -102,10 +102,10 @@ public class EliasMusicManager : MonoBehaviour {
 			Local.mAudioSourcePool.ReleaseObj(obj);
 			return;
 		}
-		source.clip = cl;
+		source.clip = clip;
 		source.loop = true;
 
-		LolMusic newMusic = new LolMusic();
+		PlayingMusic newMusic = new PlayingMusic();
 		newMusic.soundID = id;
 		newMusic.source = source;
 		newMusic.source.volume = volume;
@@ -123,7 +123,7 @@ public class EliasMusicManager : MonoBehaviour {
 		
 		newMusic.source.Play();
 		
-		ArrayHelper.AddObjectToArray<LolMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
+		ArrayHelper.AddObjectToArray<PlayingMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
 	}
 
 	public static void PlayMusicWithVolumeAndPitch(string id, float volume, float pitch)
@@ -133,7 +133,7 @@ public class EliasMusicManager : MonoBehaviour {
 			return;
 		}
 		
-		LolMusic music = MusicPlaying(id);
+		PlayingMusic music = MusicPlaying(id);
 		if(music != null) //Already playing
 		{
 			music.fadeOutAndStop = false;
@@ -143,8 +143,8 @@ public class EliasMusicManager : MonoBehaviour {
 			return;
 		}
 		
-		AudioClip cl = Resources.Load(id) as AudioClip;
-		if(cl == null)
+		AudioClip clip = Resources.Load(id) as AudioClip;
+		if(clip == null)
 		{
 			return;
 		}
@@ -157,10 +157,10 @@ public class EliasMusicManager : MonoBehaviour {
 			Local.mAudioSourcePool.ReleaseObj(obj);
 			return;
 		}
-		source.clip = cl;
+		source.clip = clip;
 		source.loop = true;
 		
-		LolMusic newMusic = new LolMusic();
+		PlayingMusic newMusic = new PlayingMusic();
 		newMusic.soundID = id;
 		newMusic.source = source;
 		newMusic.source.volume = volume;
@@ -180,7 +180,7 @@ public class EliasMusicManager : MonoBehaviour {
 		
 		newMusic.source.Play();
 		
-		ArrayHelper.AddObjectToArray<LolMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
+		ArrayHelper.AddObjectToArray<PlayingMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
 	}
 	
 	public static void FadeInMusic(string id, float tovolume, float fadespeed)
@@ -190,7 +190,7 @@ public class EliasMusicManager : MonoBehaviour {
 			return;
 		}
 
-		LolMusic music = MusicPlaying(id);
+		PlayingMusic music = MusicPlaying(id);
 		if(music != null) //Already playing
 		{
 			music.fadeOutAndStop = false;
@@ -199,8 +199,8 @@ public class EliasMusicManager : MonoBehaviour {
 			return;
 		}
 		
-		AudioClip cl = Resources.Load(id) as AudioClip;
-		if(cl == null)
+		AudioClip clip = Resources.Load(id) as AudioClip;
+		if(clip == null)
 		{
 			return;
 		}
@@ -213,10 +213,10 @@ public class EliasMusicManager : MonoBehaviour {
 			Local.mAudioSourcePool.ReleaseObj(obj);
 			return;
 		}
-		source.clip = cl;
+		source.clip = clip;
 		source.loop = true;
 		
-		LolMusic newMusic = new LolMusic();
+		PlayingMusic newMusic = new PlayingMusic();
 		newMusic.soundID = id;
 		newMusic.source = source;
 		// Starts silent; Update raises it by fadespeed per second up to tovolume.
@@ -237,7 +237,7 @@ public class EliasMusicManager : MonoBehaviour {
 		
 		newMusic.source.Play();
 		
-		ArrayHelper.AddObjectToArray<LolMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
+		ArrayHelper.AddObjectToArray<PlayingMusic>(newMusic, Local.mMusicSources, out Local.mMusicSources);
 	}
 	
 	public static void PlayMusicAndFadeOutOthers(string id)
@@ -427,7 +427,7 @@ public class EliasMusicManager : MonoBehaviour {
 		}
 	}
 
-	public static LolMusic MusicPlaying(string id)
+	public static PlayingMusic MusicPlaying(string id)
 	{
 		if (Local == null)
 		{
@@ -466,7 +466,7 @@ public class EliasMusicManager : MonoBehaviour {
 					{
 						mMusicSources[i].source.Stop();
 						mAudioSourcePool.ReleaseObj(mMusicSources[i].source.gameObject);
-						ArrayHelper.RemoveIndexFromArray<LolMusic>(i, mMusicSources, out mMusicSources);
+						ArrayHelper.RemoveIndexFromArray<PlayingMusic>(i, mMusicSources, out mMusicSources);
 						remove = true;
 					}
 				}

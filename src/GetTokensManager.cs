@@ -351,8 +351,8 @@ public class GetTokensManager : MonoBehaviour
 		{
 			if (purchasable == null) continue;
 			GameObject current = Instantiate(mSelectionTemplate) as GameObject;
-			SelectTokenHelper current_UII = current.GetComponent<SelectTokenHelper>();
-			current_UII.MarkItem(purchasable);
+			SelectTokenHelper helper = current.GetComponent<SelectTokenHelper>();
+			helper.MarkItem(purchasable);
 			
 			mSelectionScroll.AddItem(current);
 			

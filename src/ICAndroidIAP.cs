@@ -156,11 +156,11 @@ public class ICAndroidIAP
 			mProductID = purchase.productId;
 			// The product ID for the token lookup is read from the signed JSON rather than from
 			// purchase.productId.
-			var l = (Dictionary<string, object>)Json.Deserialize(purchase.originalJson);
+			var purchaseData = (Dictionary<string, object>)Json.Deserialize(purchase.originalJson);
 			// A value of -1 marks the token value as unknown; Execute waits until a value of zero
 			// or more arrives.
 			mTokenValue = -1L;
-			ICInAppPurchase.GetTokenValue((string)l["productId"], ReceiveTokenValue);
+			ICInAppPurchase.GetTokenValue((string)purchaseData["productId"], ReceiveTokenValue);
 		}
 		
 		private void ReceiveTokenValue(long tokenValue)

@@ -95,7 +95,7 @@ public static class ICInAppPurchase
 		
 		if(OnGetSkus != null)
 		{
-			var l = new List<string>();
+			var skus = new List<string>();
 			for(int i = 0; i < mMarketItems.Length; ++i)
 			{
 				if(mMarketItems[i].Disabled)
@@ -105,10 +105,10 @@ public static class ICInAppPurchase
 				
 				// Disabled items are left out of the store query, and IDs are trimmed before being
 				// sent.
-				l.Add(mMarketItems[i].MarketID.Trim());
+				skus.Add(mMarketItems[i].MarketID.Trim());
 			}
 			
-			OnGetSkus(l.ToArray());
+			OnGetSkus(skus.ToArray());
 			OnGetSkus = null;
 		}
 		
@@ -211,7 +211,7 @@ public static class ICInAppPurchase
 	
 	public static void SetPurchasables(object[] data)
 	{
-		var l = new List<Purchasable>();
+		var products = new List<Purchasable>();
 		for(int i = 0; i < data.Length; ++i)
 		{
 			var next = new Purchasable(data[i]);
@@ -229,12 +229,12 @@ public static class ICInAppPurchase
 					next.Amount = item.ICGWorth;
 					next.Item = item;
 					
-					l.Add(next);
+					products.Add(next);
 				}
 				break;
 			}
 		}
 		
-		GetTokensManager.SetProducts(l.ToArray());
+		GetTokensManager.SetProducts(products.ToArray());
 	}
 }

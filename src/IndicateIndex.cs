@@ -16,10 +16,10 @@ public class IndicateIndex : MonoBehaviour {
 		Invoke ("WhenEnabled", 0.00001f);
 	}
     public void Indicate(int index) {
-		Int32 a = Mathf.Clamp(index, 0, mObjects.Length - 1);
+		Int32 clamped = Mathf.Clamp(index, 0, mObjects.Length - 1);
 		for (Int32 i = 0; i < mObjects.Length; ++i) {
-			mObjects[i].SetActive(i == a);
+			mObjects[i].SetActive(i == clamped);
 		}
-		mIndicate = a;
+		mIndicate = clamped;
     }
 }

@@ -87,26 +87,25 @@ public class LockerItem : MonoBehaviour {
     /// unit price.
     /// </summary>
     public void AssignFillItemValues(ShopItem item, float barValue) {
-        float tempValue = item.GetActiveEffectValue();
-        // Despite its name this is the missing part of the bar, not the player's bar value.
-        float actualPlayerBarValue = 1.0f - (barValue);
+        float effectValue = item.GetActiveEffectValue();
+        float missingBarValue = 1.0f - (barValue);
 
         // Check if playerbar is at 100%.
-        if(Mathf.Approximately(actualPlayerBarValue, 1.0f))
+        if(Mathf.Approximately(missingBarValue, 1.0f))
         {
             // An empty bar (form 0) needs a full bar's worth of items, e.g. an effect of 0.25
             // gives 4.
-            ItemFillCount = Mathf.RoundToInt(1.0f / tempValue);
+            ItemFillCount = Mathf.RoundToInt(1.0f / effectValue);
         }
         else
         {
             // Calculate needed amount of SoulBoosters to fill the bar.
-            ItemFillCount = Mathf.RoundToInt(actualPlayerBarValue / tempValue);
+            ItemFillCount = Mathf.RoundToInt(missingBarValue / effectValue);
         }
 
         // Calculated the total price for the full amount of SoulBoosters.
         ItemFillIGCPrice = item.ItemIGCPrice * ItemFillCount;
-        ItemFillBarValue = actualPlayerBarValue;
+        ItemFillBarValue = missingBarValue;
         mButtonPrice.text = ItemFillIGCPrice.ToString();
 
         // Assign value to bar and default value to bar.

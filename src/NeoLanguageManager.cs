@@ -533,13 +533,13 @@ public static class NeoLanguageManager
 		foreach(string key in languages.Keys)
 		{
 			Debug.Log ("Handling langauge: " + key);
-			Dictionary<string, object>l = (Dictionary<string, object>)languages[key];
-			Dictionary<string, string> temp = new Dictionary<string, string>();
-			foreach(string tag in l.Keys)
+			Dictionary<string, object>texts = (Dictionary<string, object>)languages[key];
+			Dictionary<string, string> tags = new Dictionary<string, string>();
+			foreach(string tag in texts.Keys)
 			{
-				temp[tag] = (string)l[tag];
+				tags[tag] = (string)texts[tag];
 			}
-			updated[key] = temp;
+			updated[key] = tags;
 		}
 		if(updated != null)
 		{

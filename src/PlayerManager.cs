@@ -36,9 +36,9 @@ public class PlayerManager : MonoBehaviour {
 	/// <summary>
 	/// This is ignored until UpdatePlayers has stored a list.
 	/// </summary>
-	public static void AddActiveItemGuid(string neo) {
+	public static void AddActiveItemGuid(string guid) {
 		if (mActiveItemGuids != null) {
-			mActiveItemGuids.Add(neo);
+			mActiveItemGuids.Add(guid);
 		}
 	}
 	

@@ -73,7 +73,7 @@ public class ScoreSummaryManager : MonoBehaviour {
     private float prevPrecisionScoreAnim = 1;
     private float prevGoalScoreAnim = 1;
     private float prevTotalScoreAnim = 1;
-    private double ADD_FOR_CORRECT_TOTAL = 0;
+    private double mTotalCorrection = 0;
 
     public static bool ShouldConfig {
 		get { return mShouldConfig; }
@@ -175,7 +175,7 @@ public class ScoreSummaryManager : MonoBehaviour {
             if (mConfig != null) {
                 // The power line carries the rounding correction, so the parts add up to the
                 // floored total.
-                mPowerScore.Text = NumberStringFormat.Format((int)Math.Floor(powerScoreAnim * (mConfig.spinScore + ADD_FOR_CORRECT_TOTAL)));
+                mPowerScore.Text = NumberStringFormat.Format((int)Math.Floor(powerScoreAnim * (mConfig.spinScore + mTotalCorrection)));
             }
             prevPowerScoreAnim = powerScoreAnim;
         }
@@ -246,9 +246,9 @@ public class ScoreSummaryManager : MonoBehaviour {
         // of 61.8 floors to 61, giving a correction of 1.
         double summaryScore = Math.Floor(mConfig.spinScore) + Math.Floor(mConfig.precisionScore) + Math.Floor(mConfig.goalScore) + Math.Floor(mConfig.showFormBonus);
         double calculateTotalScore = Math.Floor(Math.Floor(PreviousShotsScore() + summaryScore));
-        ADD_FOR_CORRECT_TOTAL = Math.Floor(TotalScore()) - calculateTotalScore;
+        mTotalCorrection = Math.Floor(TotalScore()) - calculateTotalScore;
         // No correction is applied when the shot scored nothing.
-        if (summaryScore <= 0) { ADD_FOR_CORRECT_TOTAL = 0; }
+        if (summaryScore <= 0) { mTotalCorrection = 0; }
 
         mTitle.text = NeoLanguageManager.Get("SCORE_SUMMARY_NICE_TRY");
         if (mConfig.showSummary) {
@@ -283,13 +283,13 @@ public class ScoreSummaryManager : MonoBehaviour {
         mSubTitle.text = mConfig.isChallenge ? mConfig.challengeTitle : NeoLanguageManager.Get(PRACTICE);
         mFormBonusObject.SetActive(mConfig.showFormBonus > 0);
         mPreviousShotsScore.Text = NumberStringFormat.Format((int)Math.Floor(PreviousShotsScore()));
-        mPowerScore.Text = Math.Floor(mConfig.spinScore + ADD_FOR_CORRECT_TOTAL).ToString();
+        mPowerScore.Text = Math.Floor(mConfig.spinScore + mTotalCorrection).ToString();
         mPrecisionScore.Text = Math.Floor(mConfig.precisionScore).ToString();
         mGoalScore.Text = Math.Floor(mConfig.goalScore).ToString();
         mFormBonusScore.Text = NumberStringFormat.Format(Math.Floor(mConfig.showFormBonus).ToString());
         mTotalScore.Text = Math.Floor(TotalScore()).ToString();
 
-        Debug.Log("Spinn score: " + mConfig.spinScore + ", correction: " + ADD_FOR_CORRECT_TOTAL);
+        Debug.Log("Spinn score: " + mConfig.spinScore + ", correction: " + mTotalCorrection);
 
         mLeagueIndicator.Indicate((int)ICSelectChallenge.CurrentLeague);
         mLeagueIndicator.gameObject.SetActive(mConfig.isChallenge);

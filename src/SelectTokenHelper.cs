@@ -61,7 +61,7 @@ public class SelectTokenHelper : MonoBehaviour
 
 	public void MarkItem( Purchasable purchasable )
 	{
-		bool SimpleTextTokenNaming = false;
+		bool hasMarketItem = false;
 		if (purchasable == null)
 		{
 			UnityEngine.Debug.Log("Purchasable is null");
@@ -72,30 +72,30 @@ public class SelectTokenHelper : MonoBehaviour
 		}
 		else
 		{
-			SimpleTextTokenNaming = true;
+			hasMarketItem = true;
 		}
 
-		if (SimpleTextTokenNaming)
+		if (hasMarketItem)
 		{
-			string mTitle_ID = purchasable.Item.MarketID;
-			string mTitle_String = NeoLanguageManager.Get(mTitle_ID);
+			string titleID = purchasable.Item.MarketID;
+			string title = NeoLanguageManager.Get(titleID);
 			// The language lookup returns its key when no text exists for it. In that case the
 			// store title is used instead.
-			if (mTitle_String == mTitle_ID)
+			if (title == titleID)
 			{
-				mTitle_String = purchasable.Title;
+				title = purchasable.Title;
 			}
-			mTitle.text = mTitle_String;
+			mTitle.text = title;
 		}
 		else
 		{
-			string mTitle_ID = purchasable.Title;
-			string mTitle_String = NeoLanguageManager.Get(mTitle_ID);
-			if (mTitle_String == mTitle_ID)
+			string titleID = purchasable.Title;
+			string title = NeoLanguageManager.Get(titleID);
+			if (title == titleID)
 			{
-				mTitle_String = purchasable.Title; 
+				title = purchasable.Title; 
 			}
-			mTitle.text = mTitle_String;
+			mTitle.text = title;
 		}
 		mTotalAmount.Text = purchasable.Amount.ToString();
 		mPrice.Text = purchasable.Price;

@@ -13,14 +13,14 @@ public class SpinningFootballManager : MonoBehaviour
 	/// DEACTIVATING waits for the popup to finish closing, so it is not reopened partway through
 	/// closing.
 	/// </summary>
-	private enum Activenum
+	private enum ActiveState
 	{
 		NOT_ACTIVE,
 		ACTIVE,
 		DEACTIVATING
 	}
 	
-	private Activenum mState = Activenum.NOT_ACTIVE;
+	private ActiveState mState = ActiveState.NOT_ACTIVE;
 	
 	private static int mDesiredFootballs = 0;
 	
@@ -69,7 +69,7 @@ public class SpinningFootballManager : MonoBehaviour
 
 	private void Update()
 	{
-		if (!mSpinningFootball.gameObject.activeSelf && mDesiredFootballs > 0 && mState == Activenum.NOT_ACTIVE)
+		if (!mSpinningFootball.gameObject.activeSelf && mDesiredFootballs > 0 && mState == ActiveState.NOT_ACTIVE)
 		{
 			PopupManager.PolitePopup(mSpinningFootball, 0);
 			
@@ -78,18 +78,18 @@ public class SpinningFootballManager : MonoBehaviour
 			{
 				mHintText.text = NeoLanguageManager.GetRandomHint();
 			}
-			mState = Activenum.ACTIVE;
+			mState = ActiveState.ACTIVE;
 		}
-		else if (mSpinningFootball.gameObject.activeSelf && mDesiredFootballs <= 0 && mState == Activenum.ACTIVE)
+		else if (mSpinningFootball.gameObject.activeSelf && mDesiredFootballs <= 0 && mState == ActiveState.ACTIVE)
 		{
 			//we were active but our time was up so begin the deactivation process
 			mSpinningFootball.Deactivate();
-			mState = Activenum.DEACTIVATING;
+			mState = ActiveState.DEACTIVATING;
 		}
 
-		if (mState == Activenum.DEACTIVATING && !mSpinningFootball.gameObject.activeSelf)
+		if (mState == ActiveState.DEACTIVATING && !mSpinningFootball.gameObject.activeSelf)
 		{
-			mState = Activenum.NOT_ACTIVE;
+			mState = ActiveState.NOT_ACTIVE;
 		}
 	}
 }

@@ -70,10 +70,10 @@ public class SplashManager : MonoBehaviour
 		
 		if(result.Data.ContainsKey("BlockedModules"))
 		{
-			var killator = (System.Collections.Generic.List<object>)result.Data["BlockedModules"];
-			if(killator != null)
+			var blockedModules = (System.Collections.Generic.List<object>)result.Data["BlockedModules"];
+			if(blockedModules != null)
 			{
-				KillSwitch.SetKillList(killator);
+				KillSwitch.SetKillList(blockedModules);
 			}
 		}
 		

@@ -75,8 +75,8 @@ public class StageObstacle : StageObject
 
 		mReactionDistance = reactionDistance;
 		
-		Object oo = Resources.Load(ENEMY_PREFIX + Random.Range(0, mAtlasCharacterCount).ToString());
-		aChar = ((GameObject)Instantiate(oo, mTrans.position, Quaternion.identity)).GetComponent<AtlasCharacter>();
+		Object enemyPrefab = Resources.Load(ENEMY_PREFIX + Random.Range(0, mAtlasCharacterCount).ToString());
+		aChar = ((GameObject)Instantiate(enemyPrefab, mTrans.position, Quaternion.identity)).GetComponent<AtlasCharacter>();
 		aChar.mTrans.parent = mTrans;
 		if (!mFlipLerp)
 			aChar.SetScale(new Vector3(-aChar.mTrans.localScale.x, aChar.mTrans.localScale.y, aChar.mTrans.localScale.z));

@@ -20,13 +20,11 @@ public class TargetWindTrail : MonoBehaviour
 	public float mGravityCoeff;
 	public LayerMask mTriggerLayers;
 
-	public void Generate(AnimationCurve generateAlongStageCurve, float mLength)
+	public void Generate(AnimationCurve generateAlongStageCurve, float length)
 	{
-		AnimationCurve mGenerateAlongStageCurve = generateAlongStageCurve;
-		
 		// A non-positive segment length falls back to 16 points; e.g. length 20 with segment
 		// length 2 gives 10 points.
-		int segs = this.mSegmentLength > 0 ? (int)(mLength / this.mSegmentLength) : 16;
+		int segs = this.mSegmentLength > 0 ? (int)(length / this.mSegmentLength) : 16;
 		PointInTime[] p = new PointInTime[segs];
 
 		Vector2 deltaPos = UnityEngine.Random.insideUnitCircle;
@@ -62,8 +60,8 @@ public class TargetWindTrail : MonoBehaviour
 		{
 			float pos = (float)i / (float)segs;
 			p[i] = new PointInTime();
-			p[i].localPos = Vector3.forward * mLength * pos + (Vector3)deltaPos
-				+ Vector3.right * mGenerateAlongStageCurve.Evaluate(this.transform.position.z + (pos * mLength))
+			p[i].localPos = Vector3.forward * length * pos + (Vector3)deltaPos
+				+ Vector3.right * generateAlongStageCurve.Evaluate(this.transform.position.z + (pos * length))
 				;
 			
 			p[i].time = Mathf.InverseLerp(0f, (float)p.Length, (float)i);
@@ -77,7 +75,7 @@ public class TargetWindTrail : MonoBehaviour
 		
 		this.mWindTrail.ExternallyGenerated(p);
 		// Playback duration is length over speed; a non-positive speed falls back to one second.
-		this.mWindTrail.mLengthInSeconds = (this.mSpeed > 0.0f) ? (mLength / this.mSpeed) : 1.0f;
+		this.mWindTrail.mLengthInSeconds = (this.mSpeed > 0.0f) ? (length / this.mSpeed) : 1.0f;
 	}
 	
 	public void Go()

@@ -127,11 +127,11 @@ public class TextScrollPopups : MonoBehaviour
 							combine += texts[i] + "\n";
 							if (combine.Length > 1000 || i >= texts.Length - 1)
 							{
-								GameObject t = Instantiate(mScrollTextTemplate) as GameObject;
-								Text tt = t.GetComponentInChildren<Text>();
-								tt.text = combine;
-								mScroll.AddItem(t);
-								ArrayHelper.AddObjectToArray<GameObject>(t, mTexts, out mTexts);
+								GameObject block = Instantiate(mScrollTextTemplate) as GameObject;
+								Text blockText = block.GetComponentInChildren<Text>();
+								blockText.text = combine;
+								mScroll.AddItem(block);
+								ArrayHelper.AddObjectToArray<GameObject>(block, mTexts, out mTexts);
 								combine = string.Empty;
 							}
 						}
@@ -171,9 +171,9 @@ public class TextScrollPopups : MonoBehaviour
 		if (!string.IsNullOrEmpty(mExpectedTextureName) && texture.name == mExpectedTextureName && mPopup.gameObject.activeSelf)
 		{
 			mScrollImage.material.mainTexture = texture;
-			GameObject n = Instantiate(mScrollImageContainer) as GameObject;
-			n.SetActive(true);
-			mScroll.InsertItem(n.GetComponent(typeof(IUIListObject)) as IUIListObject, 0, false);
+			GameObject image = Instantiate(mScrollImageContainer) as GameObject;
+			image.SetActive(true);
+			mScroll.InsertItem(image.GetComponent(typeof(IUIListObject)) as IUIListObject, 0, false);
 			mScroll.ScrollListTo(0);
 		}
 	}
