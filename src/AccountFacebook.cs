@@ -65,11 +65,9 @@ public static class AccountFacebook
 
     private static bool HasPermissions()
     {
-        // The list created here is replaced by the session list on the next line.
-        var grantedList = new List<object>();
         var missingList = new List<string>();
 
-        grantedList = FacebookCombo.getSessionPermissions();
+        var grantedList = FacebookCombo.getSessionPermissions();
         for (int i = 0; i < REQUIRED_READ_PERMISSIONS.Length; ++i)
         {
             string permission = REQUIRED_READ_PERMISSIONS[i];

@@ -11,11 +11,6 @@ public class CSVParser
 	{
 		TextAsset asset = Resources.Load(language) as TextAsset;
 
-        if (asset == null)
-		{
-            asset = Resources.Load(language) as TextAsset;
-        }
-		 
 		// An unknown language falls back to the English resource; the LanguageInUse key records
 		// which table was loaded.
 		if (asset == null)

@@ -94,7 +94,7 @@ public class FitSpriteTextFontSize : MonoBehaviour
 				mSpriteText.SetCharacterSize(Mathf.Clamp(mMaxSize * ratio - 0.001f, mMinSize, mMaxSize));
 			}
 			
-			if((int)mSpriteText.GetDisplayLineCount() > (int)lines_was)
+			if(mSpriteText.GetDisplayLineCount() > lines_was)
 			{
 				// If the smaller size still wraps into more lines than at minimum size, fall back
 				// to the minimum.

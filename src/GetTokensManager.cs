@@ -45,12 +45,6 @@ public class GetTokensManager : MonoBehaviour
 		}
 	}
 	
-	private enum TokenManagerStatus
-	{
-		Initializing,
-		Shop,
-		Message,
-	}
 	private TokenManagerStatus mStatus;
 	private Purchasable[] mPurchasables;
 	private string mMessage;

@@ -54,9 +54,9 @@ public class LockerRoomManager : MonoBehaviour {
 	void Reset() {
 		mAddAll = false;
 		for (int i = 0; i < mLockerItems.Length; ++i) {
-			mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex("Normal"));
+			mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex(LockerItem.STATE_NORMAL));
 		}
-		mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex("Normal"));
+		mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex(LockerItem.STATE_NORMAL));
         mButtonPurchase.SetActive(false);
         mButtonPlay.gameObject.SetActive(true);
         mAddText.SetActive(true);
@@ -229,12 +229,12 @@ public class LockerRoomManager : MonoBehaviour {
                 mLockerItems[i].mIsSelected = mAddAll;
                 if (mAddAll)
                 {
-                    mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex("Active"));
+                    mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex(LockerItem.STATE_ACTIVE));
                     mToBePurchased.Add(mLockerItems[i].GUID);
                 }
                 else
                 {
-                    mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex("Normal"));
+                    mLockerItems[i].mButton.SetState(mLockerItems[i].mButton.GetStateIndex(LockerItem.STATE_NORMAL));
                     mToBePurchased.Remove(mLockerItems[i].GUID);
                 }
                 CalculateCost(mLockerItems[i], false);
@@ -248,13 +248,13 @@ public class LockerRoomManager : MonoBehaviour {
             mMatchForm.mIsSelected = mAddAll;
             if (mAddAll)
             {
-                mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex("Active"));
+                mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex(LockerItem.STATE_ACTIVE));
                 AddMultipleItems(mMatchForm.ItemFillCount, mMatchForm.GUID);
                 mSFXAddAll.Play();
             }
             else
             {
-                mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex("Normal"));
+                mMatchForm.mButton.SetState(mMatchForm.mButton.GetStateIndex(LockerItem.STATE_NORMAL));
                 RemoveMultipleItems(mMatchForm.ItemFillCount, mMatchForm.GUID);
                 mSFXClearAll.Play();
             }
@@ -267,7 +267,7 @@ public class LockerRoomManager : MonoBehaviour {
     /// cost, comes from the new state.
     /// </summary>
     private void CalculateCost(LockerItem lItem, bool fillBar) {
-        lItem.mButton.SetState(lItem.mIsSelected ? lItem.mButton.GetStateIndex("Active") : lItem.mButton.GetStateIndex("Normal"));
+        lItem.mButton.SetState(lItem.mIsSelected ? lItem.mButton.GetStateIndex(LockerItem.STATE_ACTIVE) : lItem.mButton.GetStateIndex(LockerItem.STATE_NORMAL));
         lItem.UpdateHintText(lItem.mIsSelected);
         mItemsAddedCount+= lItem.mIsSelected ? 1 : -1;
         if (fillBar)

@@ -82,8 +82,7 @@ public class MarketItem
 
 		if (AssertData(parsedData, "Prices"))
 		{
-			var tempPrices = parsedData["Prices"];
-			List<object> tempPrice = tempPrices as List<object>;
+			List<object> tempPrice = parsedData["Prices"] as List<object>;
 
 			// Only the first price entry is used; later entries are ignored.
 			if(tempPrice.Count > 0)

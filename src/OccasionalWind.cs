@@ -30,8 +30,7 @@ public class OccasionalWind : MonoBehaviour
             }
             else
             {
-                float deltaTime = Time.deltaTime;
-                this.mWaitTimer += deltaTime;
+                this.mWaitTimer += Time.deltaTime;
                 if (this.mWaitTimer >= this.mWait)
                 {
                     this.mWaiting = false;

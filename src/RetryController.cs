@@ -93,8 +93,7 @@ public class RetryController : MonoBehaviour {
 	/// instead.
 	/// </summary>
 	public void Retry() {
-		bool canAfford = false;
-		canAfford = Wallet.Credits >= mCost;
+		bool canAfford = Wallet.Credits >= mCost;
 		if (canAfford) {
 			List<string> items = new List<string>(1);
             // The retry is bought as the shop item with the logical identifier "Rebuy".

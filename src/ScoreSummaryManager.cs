@@ -245,7 +245,7 @@ public class ScoreSummaryManager : MonoBehaviour {
         // gap goes into the power line, e.g. parts 10.6, 20.6 and 30.6 floor to 60, while a total
         // of 61.8 floors to 61, giving a correction of 1.
         double summaryScore = Math.Floor(mConfig.spinScore) + Math.Floor(mConfig.precisionScore) + Math.Floor(mConfig.goalScore) + Math.Floor(mConfig.showFormBonus);
-        double calculateTotalScore = Math.Floor(Math.Floor(PreviousShotsScore() + summaryScore));
+        double calculateTotalScore = Math.Floor(PreviousShotsScore() + summaryScore);
         mTotalCorrection = Math.Floor(TotalScore()) - calculateTotalScore;
         // No correction is applied when the shot scored nothing.
         if (summaryScore <= 0) { mTotalCorrection = 0; }

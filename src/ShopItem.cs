@@ -84,8 +84,7 @@ public class ShopItem
         {
             // Every entry must be a string; any other element type throws InvalidCastException in
             // the cast below.
-            List<object> tObjectList = new List<object>();
-            tObjectList = (List<object>)mParsedData[PARAM_REQUIREMENTS];
+            List<object> tObjectList = (List<object>)mParsedData[PARAM_REQUIREMENTS];
             List<string> tTempList = new List<string>();
             foreach (object tObject in tObjectList)
             {
@@ -99,8 +98,7 @@ public class ShopItem
             // Effect values arrive as strings and are parsed as floats only when read, in
             // GetActiveEffectName and GetActiveEffectValue.
             ItemEffects = new Dictionary<string, string>();
-            Dictionary<string, object> tDictionary = new Dictionary<string, object>();
-            tDictionary = (Dictionary<string, object>)mParsedData[PARAM_EFFECTS];
+            Dictionary<string, object> tDictionary = (Dictionary<string, object>)mParsedData[PARAM_EFFECTS];
             foreach (KeyValuePair<string, object> tKeyValuePair in tDictionary)
             {
                 ItemEffects.Add(tKeyValuePair.Key, (string)tKeyValuePair.Value);

@@ -39,7 +39,7 @@ public class StageObstacle : StageObject
 	{
 		
 		aChar.SetBodyActive(STATE_IDLE);
-		aChar.DrawLayerAssigned -= new System.Action(SetBody);
+		aChar.DrawLayerAssigned -= SetBody;
 	}
 	
 	AtlasCharacter aChar;
@@ -83,7 +83,7 @@ public class StageObstacle : StageObject
 		
 		// The idle body can only be set once the atlas has given the character a draw layer.
 		// SetBody then unsubscribes, so this runs just once.
-		aChar.DrawLayerAssigned += new System.Action(SetBody);
+		aChar.DrawLayerAssigned += SetBody;
 		
 	}
 	

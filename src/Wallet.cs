@@ -48,13 +48,13 @@ public class Wallet : MonoBehaviour {
 				
 			if (AssertParameter("Credits"))
 			{
-                SetCredits((int)int.Parse( result.Data["Credits"].ToString() ));
+                SetCredits(int.Parse( result.Data["Credits"].ToString() ));
 
 					Debug.Log("Credits (wallet): "+result.Data["Credits"]);
 			}
 			if (AssertParameter("Points"))
 			{
-                SetPoints((int)int.Parse( result.Data["Points"].ToString() ));
+                SetPoints(int.Parse( result.Data["Points"].ToString() ));
 			}
 			
 			if (AssertParameter("RecentTransactions"))

@@ -218,8 +218,7 @@ public class WindTrail : MonoBehaviour
 	{
 		if (this.mGoing)
 		{
-			float dt = Time.deltaTime;
-			this.mGoTimer += dt;
+			this.mGoTimer += Time.deltaTime;
 			
 			// The final frame is drawn at the clamped end time before the line is cleared.
 			if (this.mGoTimer > this.mLengthInSeconds)
