@@ -22,7 +22,7 @@ public class BallMovement : MonoBehaviour
     private StageTarget mNextTarget;
     private float mPrevTargetZ;
     private static BallMovement Instance;
-    private Rigidbody _rigibody;
+    private Rigidbody mRigidbody;
     private Vector3 mVelocityUpdate = Vector3.zero;
 
     public static event Action VelocityChangedEvent;
@@ -73,7 +73,7 @@ public class BallMovement : MonoBehaviour
         this.mStartPosition = this.mTrans.position;
         XPos = 0f;
         Radius = this.GetComponent<SphereCollider>().radius;
-        this._rigibody = GetComponent<Rigidbody>();
+        this.mRigidbody = GetComponent<Rigidbody>();
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ public class BallMovement : MonoBehaviour
         this.mInput = Vector3.zero;
         this.mVelocity = 0f;
         this.mDropped = false;
-        _rigibody.isKinematic = true;
+        mRigidbody.isKinematic = true;
 
     }
 
@@ -234,11 +234,11 @@ public class BallMovement : MonoBehaviour
     private void LDrop(float velocity)
     {
         this.mDropped = true;
-        _rigibody.isKinematic = false;
-        _rigibody.velocity = Vector3.zero;
-        _rigibody.angularVelocity = Vector3.zero;
+        mRigidbody.isKinematic = false;
+        mRigidbody.velocity = Vector3.zero;
+        mRigidbody.angularVelocity = Vector3.zero;
         // Only forward velocity is given, so any sideways motion is dropped on a drop.
-        _rigibody.velocity = Vector3.forward * velocity;
+        mRigidbody.velocity = Vector3.forward * velocity;
     }
 
     public static void Miss()
@@ -249,19 +249,19 @@ public class BallMovement : MonoBehaviour
     private void LMiss()
     {
         this.mDropped = true;
-        _rigibody.isKinematic = false;
+        mRigidbody.isKinematic = false;
 
         float vel = Mathf.Lerp(this.mCurrentTemplate.mMinVelocity, this.mCurrentTemplate.mMaxVelocity, this.mVelocity);
         // Same as the per-frame step in Update, but per second, since it feeds rigidbody velocity.
         this.mVelocityUpdate = this.mInput * vel * this.mCurrentTemplate.mSideVelocityMultiplier * this.mWeirdSideVelocity.Evaluate(vel / this.mCurrentTemplate.mMaxVelocity);
         this.mVelocityUpdate.z = vel;
-        _rigibody.velocity = this.mVelocityUpdate;
+        mRigidbody.velocity = this.mVelocityUpdate;
         float circumference = Radius * Mathf.PI * 2f;
         // Example: radius 0.5 gives a circumference of about 3.14, so a speed of 10 gives about 10
         // rad/s. The max angular velocity is doubled so Unity's default cap does not clip the
         // spin.
         float anglesPerSec = vel / circumference * Mathf.PI;
-        _rigibody.maxAngularVelocity = anglesPerSec * 2f;
-        _rigibody.angularVelocity = this.mTrans.right * anglesPerSec;
+        mRigidbody.maxAngularVelocity = anglesPerSec * 2f;
+        mRigidbody.angularVelocity = this.mTrans.right * anglesPerSec;
     }
 }

@@ -26,7 +26,7 @@ public class ICAndroidIAP
 		GoogleIABManager.queryInventoryFailedEvent += OnQueryInventoryFailed;
 		GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
 		GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
-		GoogleIABManager.consumePurchaseSucceededEvent += OnConsumePurchaseSuceeded;
+		GoogleIABManager.consumePurchaseSucceededEvent += OnConsumePurchaseSucceeded;
 		GoogleIABManager.consumePurchaseFailedEvent += OnConsumePurchaseFailed;
 		
 		ICInAppPurchase.OnGetSkus += OnGetSkus;
@@ -238,7 +238,7 @@ public class ICAndroidIAP
 		}
 	}
 	
-	private void OnConsumePurchaseSuceeded(GooglePurchase purchase)
+	private void OnConsumePurchaseSucceeded(GooglePurchase purchase)
 	{
 		for(int i = 0; i < mConfirmationRequests.Count; ++i)
 		{

@@ -73,10 +73,10 @@ public class RetryController : MonoBehaviour {
 	/// </summary>
 	public static void SetRetryScreen(ScoreSummaryManager.ShotIndicator[] indicate, Int32 cost) {
         if (Instance == null) { return; }
-		Instance.SetRetryScreenL(indicate, cost);
+		Instance.LSetRetryScreen(indicate, cost);
 	}
 
-    private void SetRetryScreenL(ScoreSummaryManager.ShotIndicator[] indicate, Int32 cost) {
+    private void LSetRetryScreen(ScoreSummaryManager.ShotIndicator[] indicate, Int32 cost) {
         Debug.Log("Pre setup: " + mChallengeTitle.text);
         mChallengeTitle.text = ICSelectChallenge.CurrentChallengeName;
         Debug.Log("Post setup: " + mChallengeTitle.text);
