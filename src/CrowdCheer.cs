@@ -85,7 +85,7 @@ public class CrowdCheer : MonoBehaviour
         this.mFadeVolume = this.mTravelling[this.mCurrentCheer].LastVolume;
 
         // Coroutines cannot start on an inactive object, so the loop is stopped at once instead.
-        if (base.gameObject.activeInHierarchy)
+        if (gameObject.activeInHierarchy)
         {
             StartCoroutine(FadeOutRoutine());
         }
